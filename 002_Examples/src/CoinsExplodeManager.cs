@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class CoinsExplodeManager : MonoBehaviour
+{
+    public CoinParticle[] particles;
+    public float timeToAnimParticle = 0.75f;
+
+    private int count;
+    private UnityAction ExplodeDidFinish;
+    private bool callExplodedDidFinish = true;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+    
+    /// <summary>
+    /// num must not exceed particles.Length. Only the first num particles are started.
+    /// </summary>
+    public void StartExplode(Vector2 destiny, int num, UnityAction callback) {
+        if(callback != null) ExplodeDidFinish += callback;
+        
+        for (int i = 0; i < num; i++) {
+            CoinParticle particle = particles[i];
+            particle.gameObject.SetActive(true);
+            particle.Setup(destiny, timeToAnimParticle, ParticleDidFinish);
+        }
+    }
+
+    private void ParticleDidFinish() {
+        count++;
+        // ExplodeDidFinish fires once, when the first coin arrives, not the last.
+        if (callExplodedDidFinish){
+            callExplodedDidFinish = false;
+            if(ExplodeDidFinish != null) {
+                ExplodeDidFinish();
+            }
+        }
+
+        // Destruction counts finishes against the whole particles array, not against num.
+        if (count >= particles.Length) {
+            Destroy(this.gameObject, 0.1f);
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using UnityEngine.Advertisements;
+
+/// <summary>
+/// Timed continue offer. It shows a 5 s fill ring and lets the player continue with coins or a
+/// video ad.
+/// </summary>
+public class ContinuePanel : MonoBehaviour
+{
+    public UnityAction UserDidSelectCoins;
+    public UnityAction UserDidSelectVideo;
+
+    public UnityAction CountdownDidFinish;
+
+    public AudioSource bkgAudioSource;
+
+    public Image circleImage;
+
+    public Text highscoreLabel;
+
+    public CustomOutline continueOutline;
+
+    public PlayerUI playerUI;
+
+    bool shouldCancel;
+    bool shouldPause;
+
+    public GameObject coinsButton;
+    public GameObject videoButton;
+
+    /// <summary>
+    /// A disabled button is drawn at half alpha and made non-interactive. An enabled one gets full
+    /// alpha back, since Setup may run again on the same panel. The RGB of each button is kept.
+    /// </summary>
+    public void Setup(int faceIndex, Color color, Color playerColor, Color textColor, int highscore, bool isCoinsEnabled, bool hasVideoAd) {
+        this.GetComponent<Image>().color = color;
+
+        playerUI.Setup(faceIndex, 0, playerColor);
+
+        continueOutline.effectColor = textColor;
+        highscoreLabel.text = "Highscore: " + highscore.ToString();
+
+        Color baseColor = coinsButton.GetComponent<Image>().color;
+        if (!isCoinsEnabled) {
+            coinsButton.GetComponent<Image>().color = new Color(baseColor.r, baseColor.g, baseColor.b, 0.5f);
+            coinsButton.GetComponent<Button>().interactable = false;
+        } else {
+            coinsButton.GetComponent<Image>().color = new Color(baseColor.r, baseColor.g, baseColor.b, 1f);
+            coinsButton.GetComponent<Button>().interactable = true;
+        }
+
+        Color baseColor2 = videoButton.GetComponent<Image>().color;
+        if (!hasVideoAd) {
+            videoButton.GetComponent<Image>().color = new Color(baseColor2.r, baseColor2.g, baseColor2.b, 0.5f);
+            videoButton.GetComponent<Button>().interactable = false;
+        } else {
+            videoButton.GetComponent<Image>().color = new Color(baseColor2.r, baseColor2.g, baseColor2.b, 1f);
+            videoButton.GetComponent<Button>().interactable = true;
+        }
+
+        // shouldCancel and shouldPause are not reset here, so they carry over from an earlier run.
+        StartCoroutine(Countdown());
+
+        bkgAudioSource.Play();
+    }
+
+    IEnumerator Countdown()
+    {              
+        float totalSeconds = 5f;
+        float seconds = 0f;
+        // The loop ends only once 5 s have elapsed and shouldCancel is also set.
+        while (seconds < totalSeconds || !shouldCancel)
+        {
+            if (!shouldPause) {
+                seconds += Time.deltaTime;
+            }
+
+            // The ring fills from 0 to 1 across the countdown. For example, 2.5 s gives 0.5, and
+            // while paused the fill holds.
+            circleImage.fillAmount = seconds/totalSeconds;
+
+            if (seconds >= totalSeconds) {
+                bkgAudioSource.Stop();
+                if (CountdownDidFinish != null) {
+                    CountdownDidFinish();
+                    // Cancelling after the callback lets the loop exit on its next check. Without
+                    // a listener, nothing here sets it.
+                    shouldCancel = true;
+                }
+            } 
+
+            yield return null;
+        }
+    }
+
+    /// <summary>
+    /// The countdown and music pause only when a listener is attached. Resume or Finish clears the
+    /// pause.
+    /// </summary>
+    public void SelectVideoAdButton() {
+        if (UserDidSelectVideo != null) {
+            shouldPause = true;
+            bkgAudioSource.Pause();
+
+            UserDidSelectVideo();
+        }
+    }
+
+    public void SelectCoinsButton() {
+        // The cancel flag is set even when no listener is attached.
+        shouldCancel = true;
+
+        if (UserDidSelectCoins != null) {
+            UserDidSelectCoins();
+        }
+    }
+
+    public void Resume() {
+        shouldPause = false;
+        bkgAudioSource.UnPause();
+    }
+
+    /// <summary>
+    /// Clearing the pause lets a paused countdown advance to 5 s and end.
+    /// </summary>
+    public void Finish() {
+        bkgAudioSource.Stop();
+        shouldCancel = true;
+        shouldPause = false;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Colors one place: background primary, borders secondary, content sprites the content color.
+/// </summary>
+public class PlaceManager : MonoBehaviour
+{
+    public SpriteRenderer backgroundRender, borderRender, bkgBorderRender, bkgTopBorderRender;
+    public SpriteRenderer[] contentRenders;
+
+    public void Setup(Color primaryColor, Color secondaryColor, Color contentColor)
+    {
+        backgroundRender.color = primaryColor;
+        borderRender.color = secondaryColor;
+        bkgBorderRender.color = secondaryColor;
+        foreach (var cr in contentRenders)
+        {
+            cr.color = contentColor;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UnityEngine.UI.Extensions.Examples
+{
+    public class Example01ScrollView : FancyScrollView<Example01CellDto>
+    {
+        [SerializeField] private ScrollPositionController scrollPositionController;
+
+        /// <summary>
+        /// new hides the base Awake, so base.Awake is called first and position updates are wired
+        /// after it.
+        /// </summary>
+        new void Awake()
+        {
+            base.Awake();
+
+            scrollPositionController.OnUpdatePosition.AddListener(UpdatePosition);
+        }
+
+        public void UpdateData(List<Example01CellDto> data)
+        {
+            // The data count goes to the position controller before the contents are redrawn.
+            cellData = data;
+
+            scrollPositionController.SetDataCount(cellData.Count);
+            UpdateContents();
+        }
+    }
+}
