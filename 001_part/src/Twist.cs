@@ -2,6 +2,8 @@ using UnityEngine;
 
 [System.Serializable]
 public partial class Twist : MonoBehaviour {
+    public float twist;
+
     public Twist() => twist = 10;
 
     /// <summary>

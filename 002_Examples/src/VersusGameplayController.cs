@@ -70,7 +70,7 @@ public class VersusGameplayController : MonoBehaviour {
 
     void Setup() {
         PlayerInfo playerInfo = PlayerInfoController.Controller.GetPlayerInfo();
-        List<MatchRound> matchRounds = MatchGame.MultiMatchRounds ();
+        int matchRounds = MatchGame.MultiMatchRounds ();
         matchGame = new MatchGame(playerInfo, matchRounds);
         // The match is registered with GameController before the enemy exists; enemyInfo is set on
         // the same object right after.

@@ -354,7 +354,7 @@ namespace UnityEngine
 				if (op.load)
 				{
 					Scenes.TryGetValue(op.name, out var builder);
-					if (builder == null) Debug.LogError("Scene '" + op.name + "' has no builder; loaded empty.");
+
 					var rec = Build(op.name, builder);
 					op.op.isDone = true;
 					SceneManager.RaiseLoaded(Wrap(rec));

@@ -53,7 +53,6 @@ namespace UnityEngine
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
 		internal void CopyActive(GameObject source) => active = source.active;
-		internal void CopyActive(GameObject source) => active = source.active;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public SceneManagement.Scene scene => transform.root.gameObject.sceneOf;

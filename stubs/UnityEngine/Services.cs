@@ -43,4 +43,7 @@ namespace UnityEngine.Advertisements
 	}
 }
 
-namespace UnityEngineInternal { }
+namespace UnityEngineInternal
+{
+	internal static class NamespaceMarker { }
+}

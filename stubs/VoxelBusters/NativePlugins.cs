@@ -29,8 +29,15 @@ public static class NPBinding
 	}
 }
 
-namespace VoxelBusters { }
-namespace VoxelBusters.Utility { }
+namespace VoxelBusters
+{
+	internal static class NamespaceMarker { }
+}
+
+namespace VoxelBusters.Utility
+{
+	internal static class NamespaceMarker { }
+}
 
 namespace VoxelBusters.NativePlugins
 {

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called by the gameplay canvas when its countdown or hide animation has finished.
+/// </summary>
+public delegate void GameplayCanvasCallback();
