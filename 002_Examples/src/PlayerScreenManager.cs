@@ -243,7 +243,7 @@ public class PlayerScreenManager : MonoBehaviour
             ShowSelectPlayerButton();
         }else{
             ShowLockPlayerButton();
-            BillingProduct billingProduct = StoreController.Controller.GetProductBuddy(index);
+            BillingProduct billingProduct = StoreController.Controller.HasProducts() ? StoreController.Controller.GetProductBuddy(index) : null;
             if(billingProduct != null){
                 lockButtonPanel.GetComponent<LockPlayerButtonManager>().SetupPriceButton(billingProduct.LocalizedPrice);
             }else{

@@ -25,13 +25,18 @@ namespace UnityEngine.UI.Extensions
 			ChildObjects = list.ToArray();
 		}
 
-		/// <summary>The user swipes to a page: the change starts, the page changes, the snap settles there.</summary>
+		/// <summary>The user drags to a page: the change starts, the page changes at each page passed (or once
+		/// when it stays), the snap settles there.</summary>
 		public void GoToScreen(int screenIndex)
 		{
 			if (screenIndex < 0 || screenIndex >= ChildObjects.Length) return;
 			OnSelectionChangeStartEvent.Invoke();
-			CurrentPage = screenIndex;
-			OnSelectionPageChangedEvent.Invoke(screenIndex);
+			int step = screenIndex > CurrentPage ? 1 : -1;
+			do
+			{
+				if (CurrentPage != screenIndex) CurrentPage += step;
+				OnSelectionPageChangedEvent.Invoke(CurrentPage);
+			} while (CurrentPage != screenIndex);
 			OnSelectionChangeEndEvent.Invoke(screenIndex);
 		}
 	}

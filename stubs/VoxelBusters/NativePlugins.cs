@@ -188,7 +188,7 @@ namespace VoxelBusters.NativePlugins
 	public delegate void BuyProductCompletion(BillingTransaction _transaction);
 	public delegate void RestorePurchasesCompletion(BillingTransaction[] _transactions, string _error);
 
-	/// <summary>Answers unpaid: a purchase always fails. Products a test marked count as owned and restore.</summary>
+	/// <summary>Answers unpaid: a purchase always fails; a request for no products fails. Products a test marked count as owned and restore.</summary>
 	public class Billing
 	{
 		public static event RequestForBillingProductsCompletion DidFinishRequestForBillingProductsEvent;
@@ -200,8 +200,13 @@ namespace VoxelBusters.NativePlugins
 		/// <summary>Tests only: marks a product as bought on the store account.</summary>
 		public void MarkPurchased(string productIdentifier) => owned.Add(productIdentifier);
 
-		public void RequestForBillingProducts(BillingProduct[] _billingProducts) =>
-			DidFinishRequestForBillingProductsEvent?.Invoke(_billingProducts, null);
+		public void RequestForBillingProducts(BillingProduct[] _billingProducts)
+		{
+			if (_billingProducts == null || _billingProducts.Length == 0)
+				DidFinishRequestForBillingProductsEvent?.Invoke(null, "The product list is empty.");
+			else
+				DidFinishRequestForBillingProductsEvent?.Invoke(_billingProducts, null);
+		}
 
 		public bool IsProductPurchased(BillingProduct _product) => _product != null && owned.Contains(_product.ProductIdentifier);
 
