@@ -105,8 +105,8 @@ public class PrizeButtonsPanel : MonoBehaviour
 	    giftInfo.SetActive(false);
 	    giftTimeTo.gameObject.SetActive(true);
 	    
-	    // 8 hs de la última vez
-	    double diffTime = PlayerInfoController.Controller.GetGiftTimestamp() + (8f * 3600f * 1000);
+	    // The gift was just opened, so the time left is the full 8 h from its timestamp
+	    double diffTime = 8f * 3600f * 1000;
 	    
 	    if (countdownCoroutine != null)
 	    {
