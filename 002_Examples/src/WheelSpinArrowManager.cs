@@ -25,11 +25,11 @@ public class WheelSpinArrowManager : MonoBehaviour {
         if (angle < 0) {
             angle = Mathf.Abs(angle) + (180f - Mathf.Abs(angle));
         }
-        if (angle < controlAngle) {
+        if (angle < controlAngle && count > 1) {
             count = 0;
         }
         // count is the next multiple of controlAngle to cross. With 60° pieces and count 2, the
-        // tick fires past 120°. Angles below one piece reset count, so a new lap ticks again.
+        // tick fires past 120°. Angles below one piece reset count once per lap.
         if (Mathf.Abs(angle) > count * controlAngle) {
             ++count;
             transform.eulerAngles = new Vector3(0, 0, angleLimit);
@@ -52,7 +52,7 @@ public class WheelSpinArrowManager : MonoBehaviour {
             angle = Mathf.Abs(angle) + (180f - Mathf.Abs(angle));
         }
         // The extra degree keeps an angle just short of a boundary in the next slot: 119.5° gives
-        // 120.5 / 60 = 2.
-        return (int)((angle+1f)/controlAngle);
+        // 120.5 / 60 = 2, and 359.5° wraps to slot 0.
+        return (int)(((angle+1f)%360f)/controlAngle);
     }
 }
