@@ -384,7 +384,7 @@ public class GameplayController : MonoBehaviour
 
     void ManagePlayerWin()
     {
-        scoreResultPanel.Setup(matchGame.playerInfo.data.fails, matchGame.playerInfo.data.TotalTime(matchGame.DuelTime()), matchGame.DuelTime());
+        scoreResultPanel.Setup(matchGame.playerInfo.data.fails, matchGame.playerInfo.data.TotalTime(matchGame.PenaltyTime()), matchGame.DuelTime());
         deaths++;
         PlayerInfoController.Controller.AddDeath();
         // The base award is scaled by the panel multiplier and rounded, for example 100 × 1.5 =
