@@ -11,7 +11,6 @@ using UnityEngine.UI;
 /// </summary>
 public class DuelScene
 {
-    public const float DigitLength = 0.5f, HideButtonsLength = 0.5f;
     public GameplayController game;
     public GameplayCanvasController canvas;
     public VerticalCirclesCanvas circles;
@@ -176,7 +175,7 @@ public class DuelScene
         canvas = game.canvasController = root.AddComponent<GameplayCanvasController>();
         canvas.gameplayController = game;
         canvas.gameplayAnimator = root.AddComponent<Animator>();
-        canvas.gameplayAnimator.clipLengths["SoloGameplayCanvas_HideButtons"] = HideButtonsLength;
+        canvas.gameplayAnimator.clipLengths["SoloGameplayCanvas_HideButtons"] = 0.5f;
         poster = canvas.showEnemyAnimator = World.Animator("Poster", ui);
         canvas.enemyUI = Portrait("EnemyUI", poster.transform);
         canvas.enemyValue = World.Text("EnemyDeaths", poster.transform);
@@ -193,12 +192,12 @@ public class DuelScene
         circles.gameObject.AddComponent<AudioSource>();
         circles.animator = circles.gameObject.AddComponent<Animator>();
         circles.countdownText = World.Text("Countdown", circles.transform).gameObject;
-        circles.countdownText.AddComponent<Animator>().clipLengths["CountdownText_Anim"] = DigitLength;
+        circles.countdownText.AddComponent<Animator>().clipLengths["CountdownText_Anim"] = 0.5f;
         circles.timeScoreText = World.Text("Time", circles.transform).gameObject;
         circles.circlesContainerPanel = World.Object("PlayerCircles", circles.transform);
         circles.circlesContainerPanelEnemy = World.Object("EnemyCircles", circles.transform);
         circles.circlesPanelPrefab = CirclePanel();
-        circles.countdownClips = new[] { new AudioClip { name = "1" }, new AudioClip { name = "2" }, new AudioClip { name = "3" } };
+        circles.countdownClips = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
         circles.countdownClipGo = new AudioClip { name = "Go" };
 
         info = canvas.infoCanvasController = On<InfoGameplayCanvas>("Info", ui);
