@@ -444,7 +444,6 @@ namespace UnityEngine
 			Advertisements.Advertisement.ResetState();
 			GoogleMobileAds.Api.InterstitialAd.ResetState();
 			CodeStage.AntiCheat.Detectors.TimeCheatingDetector.failing = false;
-			RemoteSettings.floats.Clear();
 			Analytics.Analytics.events.Clear();
 		}
 		#endregion

@@ -9,7 +9,14 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name = "";
+		string objectName = "";
+
+		/// <summary>A component's name is its object's name, as in Unity.</summary>
+		public string name
+		{
+			get => this is Component c && c.gameObject != null ? c.gameObject.name : objectName;
+			set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else objectName = value; }
+		}
 		internal bool destroyed;
 
 		public static bool operator ==(Object a, Object b)

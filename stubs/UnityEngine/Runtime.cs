@@ -94,10 +94,10 @@ namespace UnityEngine
 		public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
 	}
 
+	/// <summary>No remote configuration server here: no key is ever set, so every key answers 0 as in Unity.</summary>
 	public static class RemoteSettings
 	{
-		public static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		public static float GetFloat(string key) => floats.TryGetValue(key, out var v) ? v : 0f;
+		public static float GetFloat(string key) => 0f;
 	}
 
 	/// <summary>Key-value prefs kept in PlayerPrefs.json under Application.persistentDataPath, written on every change.</summary>
