@@ -40,7 +40,13 @@ public class ShareManager : MonoBehaviour
 		int score = (int)GameController.Controller.score;
 
 		string title = ShareManager.titleGame;
-		// This text is built but not passed anywhere yet.
 		string text = "I just got " + score + " points in " + ShareManager.hashtagGame + "! Can you beat my score? " + ShareManager.hashtagDev;
+
+		ShareSheet _shareContent = new ShareSheet();
+		_shareContent.Text = text;
+		_shareContent.URL = ShareManager.urlGame;
+
+		NPBinding.UI.SetPopoverPointAtLastTouchPosition();
+		NPBinding.Sharing.ShowView(_shareContent, null);
 	}
 }
