@@ -24,7 +24,6 @@ public class MenuTests
     public static Menu OpenMenu()
     {
         World.BootReturning();
-        DropDeadListeners();
         SceneManager.UnloadSceneAsync("MainScreen");
         Host.Frame(1f / 60f);
         Menu menu = new Menu();
@@ -38,20 +37,11 @@ public class MenuTests
     static Menu MenuAfterTutorial()
     {
         World.Boot();
-        DropDeadListeners();
         Menu menu = new Menu();
         Host.Scenes["MainScreen"] = () => BuildMenu(menu);
         SceneController.Controller.ReplaceScene(SceneType.Main, SceneManager.GetSceneByName("TutorialScreen"));
         Host.Run(2f);
         return menu;
-    }
-
-    /// <summary>The game's MusicManager never unsubscribes (it lives for the whole run); drop those of reset worlds.</summary>
-    internal static void DropDeadListeners()
-    {
-        foreach (FieldInfo f in typeof(PlayerInfoController).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            if (f.GetValue(null) is Delegate d)
-                f.SetValue(null, Delegate.Combine(d.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object o) || o != null).ToArray()));
     }
 
     static void BuildMenu(Menu m)

@@ -14,11 +14,7 @@ public class ServicesTests
     static AudioSource Source => Music.audioSource.AudioSource;
     static ShareSheet Sheet => (ShareSheet)NPBinding.Sharing.lastShown;
 
-    static void Returning()
-    {
-        World.BootReturning();
-        MenuTests.DropDeadListeners();
-    }
+    static void Returning() => World.BootReturning();
 
     static string Playing()
     {
