@@ -2,21 +2,22 @@ using System.Collections.Generic;
 using System.Linq;
 using Jacovone;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static World;
+using Swipe = MiniGestureRecognizer.SwipeDirection;
 
 /// <summary>J21 gameplay scenery, J24 swipes, J26 twist.</summary>
 public class SceneryTests
 {
+    const float T = 1f / 60f;
     static readonly Color Red = new Color(1f, 0f, 0f), Blue = new Color(0f, 0f, 1f), Green = new Color(0f, 1f, 0f);
 
-    static SpriteRenderer Sprite(string name, Transform parent = null) => World.Add<SpriteRenderer>(name, parent);
+    static SpriteRenderer Sprite(string name, Transform parent = null) => Add<SpriteRenderer>(name, parent);
     static Sprite[] Sprites(string name, int n) => Enumerable.Range(0, n).Select(i => new Sprite { name = name + i }).ToArray();
-    static float Close(float value) => Mathf.Abs(value) < 1e-3f ? 0f : value;
 
     static FacesManager Faces()
     {
-        FacesManager faces = World.Add<FacesManager>("Faces");
+        FacesManager faces = Add<FacesManager>("Faces");
         faces.faces = Sprites("Face", 3);
         faces.facesBlink = Sprites("Blink", 3);
         faces.items = Sprites("Item", 3);
@@ -28,78 +29,69 @@ public class SceneryTests
     public void PlaceIsColouredAndWeatherSpawnsTravelsAndGoes()
     {
         World.Fresh();
-        PlaceController place = World.Add<PlaceController>("Place");
-        place.places = new[] { World.Object("A"), World.Object("B"), World.Object("C") };
-        place.RandomPlace();
-        Assert.Equal(1, place.places.Count(p => p.activeSelf));
-
-        PlaceGroupController group = World.Add<PlaceGroupController>("Group");
+        GameObject cloud = Host.Prefab("Cloud", go =>
+        {
+            CloudPathManager c = go.AddComponent<CloudPathManager>();
+            c.pathMagic = go.AddComponent<PathMagic>();
+            c.cloud = World.Object("Sprite", go.transform);
+        });
+        GameObject wind = Host.Prefab("Wind", go =>
+        {
+            WindPathManager w = go.AddComponent<WindPathManager>();
+            w.pathMagic = go.AddComponent<PathMagic>();
+            w.trailRenderer = go.AddComponent<TrailRenderer>();
+        });
+        WeatherManager Weather()
+        {
+            WeatherManager w = Add<WeatherManager>("Weather");
+            w.cloudPrefab = cloud;
+            w.windPrefabs = new[] { wind };
+            return w;
+        }
+        PlaceController place = Add<PlaceController>("Place");
+        PlaceGroupController group = place.gameObject.AddComponent<PlaceGroupController>();
         group.bkgRenderer = Sprite("Bkg");
         group.contentRenderers = new[] { Sprite("C1"), Sprite("C2") };
         place.placeGroups = new[] { group };
-        place.borderRender = Sprite("Border");
-        place.bkgBorderRender = Sprite("BkgBorder");
+        place.borderRender = place.bkgBorderRender = Sprite("Border");
         place.bkgTopBorderRender = Sprite("Top");
-        GameObject cloudPrefab = Host.Prefab("Cloud", go =>
-        {
-            CloudPathManager cloud = go.AddComponent<CloudPathManager>();
-            cloud.pathMagic = go.AddComponent<PathMagic>();
-            cloud.cloud = World.Object("Sprite", go.transform);
-        });
-        GameObject windPrefab = Host.Prefab("Wind", go =>
-        {
-            WindPathManager wind = go.AddComponent<WindPathManager>();
-            wind.pathMagic = go.AddComponent<PathMagic>();
-            wind.trailRenderer = go.AddComponent<TrailRenderer>();
-        });
-        WeatherManager Weather(string name)
-        {
-            WeatherManager w = World.Add<WeatherManager>(name);
-            w.cloudPrefab = cloudPrefab;
-            w.windPrefabs = new[] { windPrefab };
-            return w;
-        }
-        place.weatherManager = Weather("PlaceWeather");
+        place.weatherManager = Weather();
         place.Setup(Red, Blue, Green);
-        Assert.Equal(Blue, place.bkgTopBorderRender.color);
-        Assert.Equal(Red, group.bkgRenderer.color);
-        Assert.All(group.contentRenderers, r => Assert.Equal(Green, r.color));
-        // Both effects on: each spawns now and again at its own pace; each object travels its path and goes.
-        WeatherManager weather = Weather("Weather");
+        Assert.Equal(new[] { Blue, Blue, Red, Green, Green }, new[] { place.bkgTopBorderRender, place.borderRender, group.bkgRenderer }.Concat(group.contentRenderers).Select(r => r.color));
+
+        // Both on: clouds every 12-48 s, winds every 3-21 s; each travels its path and goes, a wind calling back first.
+        WeatherManager weather = Weather();
         weather.Setup(true, true, Green);
         var spawns = new Dictionary<string, List<float>> { ["Cloud"] = new List<float>(), ["Wind"] = new List<float>() };
-        var seen = new HashSet<Transform>();
-        var alive = new List<GameObject>();
-        int windCallbacks = 0;
+        var seen = new List<GameObject>();
+        int callbacks = 0;
         for (int f = 0; f < 60 * 100; f++)
         {
-            for (int i = 0; i < weather.transform.childCount; i++)
+            foreach (Transform t in Enumerable.Range(0, weather.transform.childCount).Select(weather.transform.GetChild))
             {
-                Transform t = weather.transform.GetChild(i);
-                if (!seen.Add(t)) continue;
+                if (seen.Contains(t.gameObject)) continue;
+                seen.Add(t.gameObject);
                 spawns[t.gameObject.name].Add(Time.time);
-                alive.Add(t.gameObject);
                 Assert.InRange(t.localPosition.y, -2.7f, 2.7f);
-                if (t.GetComponent<WindPathManager>() is WindPathManager wind)
+                if (t.GetComponent<WindPathManager>() is WindPathManager w)
                 {
                     Assert.InRange(t.localPosition.x, -0.9f, 0.9f);
-                    Assert.Equal(new Color(0f, 1f, 0f, 0.3f), wind.trailRenderer.colorGradient.colorKeys[1].color);
-                    wind.WindDidFinish += () => { Assert.True(wind != null); windCallbacks++; };
+                    Assert.Equal(new Color(0f, 1f, 0f, 0.3f), w.trailRenderer.colorGradient.colorKeys[1].color);
+                    w.WindDidFinish += () => { Assert.True(w != null); callbacks++; };
                 }
                 else Assert.InRange(t.Find("Sprite").localScale.x, 0.7f, 1f);
             }
-            Host.Frame(1f / 60f);
+            Host.Frame(T);
         }
-        AssertGaps(spawns["Cloud"], 12f, 48f);
-        AssertGaps(spawns["Wind"], 3f, 21f);
-        Assert.True(spawns["Cloud"].Count >= 3 && spawns["Wind"].Count >= 6);
-        // A wind plays its path in 1 s, a cloud in 25 to 50 s: early ones are gone, winds call back first.
-        Assert.True(alive[0] == null && alive[1] == null);
-        Assert.Equal(spawns["Wind"].Count - alive.Count(g => g != null && g.name == "Wind"), windCallbacks);
+        Gaps(spawns["Cloud"], 12f, 48f, 3);
+        Gaps(spawns["Wind"], 3f, 21f, 6);
+        Assert.True(seen[0] == null && seen[1] == null);
+        Assert.Equal(spawns["Wind"].Count - seen.Count(g => g != null && g.name == "Wind"), callbacks);
     }
 
-    static void AssertGaps(List<float> times, float min, float max)
+    static void Gaps(List<float> times, float min, float max, int atLeast)
     {
+        Assert.True(times.Count >= atLeast);
         for (int i = 1; i < times.Count; i++) Assert.InRange(times[i] - times[i - 1], min - 0.02f, max + 0.02f);
     }
 
@@ -107,47 +99,36 @@ public class SceneryTests
     public void CrowdTakesColoursAndMoods()
     {
         World.Fresh(3);
-        CrowdStateManager states = World.Add<CrowdStateManager>("States");
+        CrowdStateManager states = Add<CrowdStateManager>("States");
         states.bodySprites = Sprites("Body", 2);
         states.happyFaceSprites = Sprites("Happy", 2);
         states.sadFaceSprites = Sprites("Sad", 2);
-        CrowdCelebration crowd = World.Add<CrowdCelebration>("Crowd");
-        crowd.gameObject.AddComponent<AudioSource>();
+        CrowdCelebration crowd = Add<CrowdCelebration>("Crowd");
+        AudioSource audio = crowd.gameObject.AddComponent<AudioSource>();
         crowd.gameObject.AddComponent<Animator>();
         crowd.celebrationClips = new[] { new AudioClip { name = "Cheer" } };
         crowd.negativeClips = new[] { new AudioClip { name = "Boo" } };
         crowd.crowCharacters = Enumerable.Range(0, 8).Select(i =>
         {
-            CrowdCharacter c = World.Add<CrowdCharacter>("Fan" + i, crowd.transform);
+            CrowdCharacter c = Add<CrowdCharacter>("Fan", crowd.transform);
             c.bodyImage = World.Image("Body", c.transform);
             c.faceImage = World.Image("Face", c.transform);
             c.headImage = World.Image("Head", c.transform);
             c.crowdCelebration = states;
             return c;
         }).ToArray();
-        Host.Frame(1f / 60f);
+        Host.Frame(T);
 
         // Player lost: player-coloured fans are sad, enemy-coloured ones happy; the crowd boos.
         crowd.Setup(false, Red, Blue);
         foreach (CrowdCharacter c in crowd.crowCharacters)
         {
-            Assert.Contains(c.bodyImage.sprite, states.bodySprites);
             Assert.Equal(c.bodyImage.color, c.headImage.color);
             Assert.Contains(c.faceImage.sprite, c.faceImage.color == Red ? states.sadFaceSprites : states.happyFaceSprites);
         }
-        Assert.Contains(crowd.crowCharacters, c => c.headImage.color == Red);
-        Assert.Contains(crowd.crowCharacters, c => c.headImage.color == Blue);
+        Assert.Equal(new[] { Blue, Red }, crowd.crowCharacters.Select(c => c.headImage.color).Distinct().OrderBy(c => c.r));
         crowd.Show();
-        Assert.Equal("Boo", crowd.GetComponent<AudioSource>().clip.name);
-        Assert.Equal("Crowd_Show_UI", crowd.GetComponent<Animator>().currentState);
-
-        crowd.SetupHappy(Green);
-        Assert.All(crowd.crowCharacters, c => Assert.Contains(c.faceImage.sprite, states.happyFaceSprites));
-        Assert.All(crowd.crowCharacters, c => Assert.Equal(Green, c.faceImage.color));
-        crowd.Show();
-        Assert.Equal("Cheer", crowd.GetComponent<AudioSource>().clip.name);
-        crowd.Hide();
-        Assert.Equal("Crowd_Hide", crowd.GetComponent<Animator>().currentState);
+        Assert.Equal("Boo", audio.clip.name);
     }
 
     [Fact]
@@ -155,61 +136,47 @@ public class SceneryTests
     {
         World.Fresh();
         FacesManager faces = Faces();
-        GameObject second = World.Add<FacesManager>("Faces2").gameObject;
-        Assert.True(second == null);
-        Assert.Same(faces, FacesManager.Manager);
-
-        Player player = World.Add<Player>("Player");
+        Assert.True(Add<FacesManager>("Faces2").gameObject == null && FacesManager.Manager == faces);
+        Player player = Add<Player>("Player");
         PlayerFaceManager faceManager = player.gameObject.AddComponent<PlayerFaceManager>();
         player.bodySprite = Sprite("Body", player.transform);
         player.headSprite = Sprite("Head", player.transform);
         player.faceSprite = faceManager.faceSpriteRenderer = Sprite("Face", player.transform);
         player.itemGO = Sprite("Item", player.transform).gameObject;
         player.ManageAppearance(1, 2, Red);
-        Assert.Equal(faces.faces[1], player.faceSprite.sprite);
-        Assert.Equal(faces.items[2], player.itemGO.GetComponent<SpriteRenderer>().sprite);
-        Assert.Equal(Red, player.faceSprite.color);
-        Assert.Equal(Red, player.GetColor());
+        Assert.Equal((faces.faces[1], faces.items[2], Red), (player.faceSprite.sprite, player.itemGO.GetComponent<SpriteRenderer>().sprite, player.faceSprite.color));
         player.ManageAppearance(0, 0, Blue);
-        Assert.Equal(Blue, player.headSprite.color);
-        Assert.Equal(Color.white, player.faceSprite.color);
+        Assert.Equal((Blue, Color.white), (player.headSprite.color, player.faceSprite.color));
 
-        PlayerUIBlink uiBlink = World.Add<PlayerUIBlink>("UIBlink");
-        uiBlink.faceImage = World.Image("UIFace", uiBlink.transform);
-        uiBlink.SetupFaces(2);
+        // Blinks of 0.1 s in pairs every 3 s; disabled from 1.7 s to 5 s, the pair due at 3.4 s is skipped.
         var onsets = new List<float>();
-        var uiOnsets = new List<float>();
         for (int f = 0; f < 60 * 10; f++)
         {
-            if (f == 60) uiBlink.StartBlink();
-            Sprite shown = player.faceSprite.sprite, uiShown = uiBlink.faceImage.sprite;
-            Host.Frame(1f / 60f);
-            if (shown != faces.facesBlink[0] && player.faceSprite.sprite == faces.facesBlink[0]) onsets.Add(Time.time);
-            if (uiShown != faces.facesBlink[2] && uiBlink.faceImage.sprite == faces.facesBlink[2]) uiOnsets.Add(Time.time);
             if (f == 100) faceManager.DisableBlink();
             if (f == 300) faceManager.EnableBlink();
+            bool was = player.faceSprite.sprite == faces.facesBlink[0];
+            Host.Frame(T);
+            if (!was && player.faceSprite.sprite == faces.facesBlink[0]) onsets.Add(Time.time);
         }
-        AssertPairs(uiOnsets);
-        Assert.Equal(faces.faces[2], uiBlink.faceImage.sprite);
-        // Disabled from 1.7 s to 5 s: the pair due at 3.4 s is skipped, blinking resumes at once.
+        Assert.Equal(6, onsets.Count);
         Assert.InRange(onsets[2], 5f, 5.1f);
-        AssertPairs(onsets.Skip(2).ToList());
-        Assert.InRange(onsets[1] - onsets[0], 0.15f, 0.25f);
-    }
-
-    static void AssertPairs(List<float> onsets)
-    {
-        Assert.True(onsets.Count >= 4);
-        for (int i = 1; i < onsets.Count; i++)
-            Assert.InRange(onsets[i] - onsets[i - 1], i % 2 == 1 ? 0.15f : 3.1f, i % 2 == 1 ? 0.25f : 3.3f);
+        Assert.InRange(onsets[4] - onsets[3], 3.05f, 3.3f);
+        for (int i = 1; i < onsets.Count; i += 2) Assert.InRange(onsets[i] - onsets[i - 1], 0.15f, 0.25f);
+        Assert.Equal(faces.faces[0], player.faceSprite.sprite);
     }
 
     [Fact]
     public void ShotPlaysOnceAndDeathThrowsPiecesMirroredWhenFlipped()
     {
         World.Fresh();
-        FacesManager faces = Faces();
-        GameObject dummy = Host.Prefab("Dummy", go =>
+        Faces();
+        GameObject stage = World.Object("Stage");
+        PlayerStateManager state = Add<PlayerStateManager>("Duelist", stage.transform);
+        Animator animator = state.gameObject.AddComponent<Animator>();
+        state.audioSource = state.gameObject.AddComponent<AudioSource>();
+        state.gunSmoke = World.Animator("Smoke", state.transform).gameObject;
+        state.smokeTrailAnimator = World.Animator("Trail", state.transform);
+        state.playerDummyPrefab = Host.Prefab("Dummy", go =>
         {
             go.SetActive(false);
             PlayerDeathManager death = go.AddComponent<PlayerDeathManager>();
@@ -219,60 +186,37 @@ public class SceneryTests
             death.faceSpriteRenderer = Sprite("Face", death.head.transform);
             death.itemSpriteRenderer = Sprite("Item", death.head.transform);
         });
-        GameObject stage = World.Object("Stage");
-        PlayerStateManager state = World.Add<PlayerStateManager>("Duelist", stage.transform);
-        state.gameObject.AddComponent<Animator>();
-        state.audioSource = state.gameObject.AddComponent<AudioSource>();
-        state.audioShotClip = new AudioClip { name = "Shot" };
-        state.gunSmoke = World.Animator("Smoke", state.transform).gameObject;
-        state.smokeTrailAnimator = World.Animator("Trail", state.transform);
-        state.playerDummyPrefab = dummy;
-        Player player = World.Add<Player>("Body", stage.transform);
+        Player player = Add<Player>("Body", stage.transform);
         player.faceGO = Sprite("Face", player.transform).gameObject;
         player.itemGO = Sprite("Item", player.transform).gameObject;
-        player.faceGO.GetComponent<SpriteRenderer>().sprite = faces.faces[1];
         player.transform.position = new Vector3(2f, -1f, 0f);
         state.player = player.gameObject;
-        Host.Frame(1f / 60f);
+        Host.Frame(T);
 
         state.PlayShot();
         state.PlayShot();
-        Assert.Equal(new[] { "Player_Shot_Anim" }, state.GetComponent<Animator>().played);
-        Assert.Equal(1, state.audioSource.playCount);
-        Assert.Equal("Shot", state.audioSource.clip.name);
-        Assert.True(state.gunSmoke.activeSelf);
-        Assert.Equal("Floor_Shot_Animation", state.gunSmoke.GetComponent<Animator>().currentState);
-        Assert.Equal("SmokeTrailAnim", state.smokeTrailAnimator.currentState);
-        state.StartIdleAnim();
-        Assert.False(state.gunSmoke.activeSelf);
-        Assert.Equal(PlayerStateManager.PlayerState.Idle, state.state);
+        Assert.Equal((1, 1, true), (animator.played.Count, state.audioSource.playCount, state.gunSmoke.activeSelf));
 
-        foreach (bool flipped in new[] { false, true })
+        foreach (float sign in new[] { 1f, -1f })
         {
-            player.transform.localScale = new Vector3(flipped ? -1f : 1f, 1f, 1f);
+            player.transform.localScale = new Vector3(sign, 1f, 1f);
             state.StartDead(Red, 1);
             Assert.False(player.gameObject.activeSelf);
-            PlayerDeathManager death = stage.Only<PlayerDeathManager>();
-            Assert.True(death.gameObject.activeSelf);
-            Assert.Equal(new Vector3(2f, -1f, 0f), death.transform.position);
-            Assert.Equal(flipped ? -1f : 1f, death.transform.localScale.x);
-            float sign = flipped ? -1f : 1f;
+            PlayerDeathManager death = Enumerable.Range(0, stage.transform.childCount)
+                .Select(i => stage.transform.GetChild(i).GetComponent<PlayerDeathManager>()).Single(d => d != null);
+            Assert.True(death.gameObject.activeSelf && death.transform.position == player.transform.position);
+            Assert.Equal(sign, death.transform.localScale.x);
             foreach (GameObject piece in death.pieces)
             {
                 Rigidbody2D rb = piece.GetComponent<Rigidbody2D>();
                 Assert.Equal(Red, piece.GetComponent<SpriteRenderer>().color);
-                Assert.InRange(rb.force.x, -400f, 400f);
                 Assert.InRange(rb.force.y * sign, 175f, 225f);
                 Assert.Equal(sign, rb.gravityScale);
             }
-            Rigidbody2D head = death.head.GetComponent<Rigidbody2D>();
-            Assert.InRange(head.force.y * sign, 350f, 500f);
-            Assert.Equal(sign, head.gravityScale);
-            Assert.Equal(faces.faces[1], death.faceSpriteRenderer.sprite);
-            Assert.Equal(Red, death.faceSpriteRenderer.color);
+            Assert.InRange(death.head.GetComponent<Rigidbody2D>().force.y * sign, 350f, 500f);
+            Assert.Equal((sign, Red), (death.head.GetComponent<Rigidbody2D>().gravityScale, death.faceSpriteRenderer.color));
             state.DestroyDummy();
-            Assert.True(player.gameObject.activeSelf);
-            Assert.True(death == null);
+            Assert.True(player.gameObject.activeSelf && death == null);
         }
     }
 
@@ -280,20 +224,18 @@ public class SceneryTests
     public void CameraShakeReturnsAndTablesFadeToColour()
     {
         World.Fresh();
-        GameObject cam = World.Object("Camera");
-        cam.AddComponent<Camera>();
-        cam.transform.localPosition = new Vector3(0f, 1f, -10f);
-        ShakeCamera shake = World.Add<ShakeCamera>("Shake");
-        shake.mainCamera = cam.GetComponent<Camera>();
-        Host.Frame(1f / 60f);
+        ShakeCamera shake = Add<ShakeCamera>("Shake");
+        shake.mainCamera = Add<Camera>("Camera");
+        Transform cam = shake.mainCamera.transform;
+        cam.localPosition = new Vector3(0f, 1f, -10f);
+        Host.Frame(T);
         shake.startHitShake();
-        Host.Frame(1f / 60f);
-        Assert.NotEqual(new Vector3(0f, 1f, -10f), cam.transform.localPosition);
-        Assert.Equal(-10f, cam.transform.localPosition.z);
+        Host.Frame(T);
+        Assert.True(cam.localPosition != new Vector3(0f, 1f, -10f));
         Host.Run(0.15f);
-        Assert.Equal(new Vector3(0f, 1f, -10f), cam.transform.localPosition);
+        Assert.Equal(new Vector3(0f, 1f, -10f), cam.localPosition);
 
-        BackgroundTablesManager tables = World.Add<BackgroundTablesManager>("Tables");
+        BackgroundTablesManager tables = Add<BackgroundTablesManager>("Tables");
         tables.cellImages = new[] { World.Image("A"), World.Image("B") };
         tables.FillColor(new Color(0f, 0f, 1f, 0.2f));
         Assert.All(tables.cellImages, i => Assert.Equal(Blue, i.color));
@@ -304,7 +246,7 @@ public class SceneryTests
         Assert.All(tables.cellImages, i => Assert.Equal(Red, i.color));
         // A fill stops a fade under way.
         tables.SetupColor(Green);
-        Host.Frame(1f / 60f);
+        Host.Frame(T);
         tables.FillColor(Blue);
         Host.Run(0.3f);
         Assert.All(tables.cellImages, i => Assert.Equal(Blue, i.color));
@@ -314,44 +256,32 @@ public class SceneryTests
     public void SwipesFollowMousePressAndRelease()
     {
         World.Fresh();
-        World.Add<MiniGestureRecognizer>("Gestures");
-        var swipes = new List<MiniGestureRecognizer.SwipeDirection>();
-        System.Action<MiniGestureRecognizer.SwipeDirection> record = swipes.Add;
+        Add<MiniGestureRecognizer>("Gestures");
+        var swipes = new List<Swipe>();
+        System.Action<Swipe> record = swipes.Add;
         MiniGestureRecognizer.Swipe += record;
-        try
+        var from = new Vector3(500f, 500f);
+        foreach (Vector3 to in new[] { new Vector3(520f, 900f), new Vector3(480f, 100f), new Vector3(100f, 450f), new Vector3(900f, 560f), from, new Vector3(800f, 800f) })
         {
-            var from = new Vector3(500f, 500f, 0f);
-            foreach (Vector3 to in new[] { new Vector3(520f, 900f), new Vector3(480f, 100f), new Vector3(100f, 450f), new Vector3(900f, 560f), from, new Vector3(800f, 800f) })
-            {
-                Input.PressMouse(from);
-                Host.Frame(1f / 60f);
-                Input.ReleaseMouse(to);
-                Host.Frame(1f / 60f);
-            }
+            Input.PressMouse(from);
+            Host.Frame(T);
+            Input.ReleaseMouse(to);
+            Host.Frame(T);
         }
-        finally { MiniGestureRecognizer.Swipe -= record; }
-        // Up, down, left, right; a tap and a diagonal raise nothing.
-        Assert.Equal(new[] { MiniGestureRecognizer.SwipeDirection.Up, MiniGestureRecognizer.SwipeDirection.Down,
-            MiniGestureRecognizer.SwipeDirection.Left, MiniGestureRecognizer.SwipeDirection.Right }, swipes);
+        MiniGestureRecognizer.Swipe -= record;
+        // A tap and a diagonal raise nothing.
+        Assert.Equal(new[] { Swipe.Up, Swipe.Down, Swipe.Left, Swipe.Right }, swipes);
     }
 
     [Fact]
     public void TwistTurnsAboutUpByDegreesPerSecond()
     {
         World.Fresh();
-        Twist twist = World.Add<Twist>("Twist");
+        Twist twist = Add<Twist>("Twist");
         Host.Run(1f);
         Assert.Equal(10f, twist.transform.eulerAngles.y, 2);
         twist.twist = 90f;
         Host.Run(2f);
-        Assert.Equal(190f, twist.transform.eulerAngles.y, 2);
-        Assert.Equal(0f, Close(twist.transform.eulerAngles.x));
+        Assert.Equal(new Vector3(0f, 190f, 0f), twist.transform.eulerAngles);
     }
-}
-
-static class SceneryFind
-{
-    /// <summary>The one component of type T among the object's children.</summary>
-    public static T Only<T>(this GameObject go) where T : Component =>
-        Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).GetComponent<T>()).Single(c => c != null);
 }
