@@ -104,11 +104,7 @@ namespace UnityEngine.UI
 		public SpriteState spriteState;
 	}
 
-	public class Button : Selectable
-	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public class CanvasScaler : UIBehaviour { public float matchWidthOrHeight; }
 
