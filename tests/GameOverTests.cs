@@ -228,6 +228,16 @@ public class GameOverTests
     [Fact]
     public void ProgressHidesAtTopLevel()
     {
+        // A game crossing into the top level (4000 + 300) still fills the bar and chooses item 4.
+        World.BootReturning();
+        Profile.AddScore(4000);
+        GameOverCanvasController gc = Open(300, 1);
+        Assert.True(Active("Progress"));
+        Host.Run(3f);
+        Assert.Equal(FacesManager.Manager.SpriteItem(4), gc.newItemPanel.playerUI.itemImage.sprite);
+        Assert.Equal(4, Profile.GetCurrentItem());
+        Assert.False(Active("Progress"));
+
         World.BootReturning();
         Profile.AddScore(4200);
         Open(100, 1);

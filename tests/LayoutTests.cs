@@ -125,6 +125,11 @@ public class LayoutTests
 
         Pointer(button.gameObject, true);
         Assert.Equal(new Vector3(5f, 10f, 0f), content.transform.localPosition);
+        // A finger sliding off the pressed button lets the content rise, and back on sinks it again.
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
+        Assert.Equal(new Vector3(5f, 20f, 0f), content.transform.localPosition);
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal(new Vector3(5f, 10f, 0f), content.transform.localPosition);
         Pointer(button.gameObject, false);
         Assert.Equal(new Vector3(5f, 20f, 0f), content.transform.localPosition);
         button.interactable = false;
@@ -156,6 +161,11 @@ public class LayoutTests
         for (int y = 0; y < 10; y++) for (int x = 0; x < 10; x++) source.SetPixel(x, y, Color.white);
         map.texture = source;
         ImageCornerRadius corner = map.gameObject.AddComponent<ImageCornerRadius>();
+        RawImage wide = Add<RawImage>("Wide");
+        Texture2D wideSource = new Texture2D(16, 8);
+        for (int y = 0; y < 8; y++) for (int x = 0; x < 16; x++) wideSource.SetPixel(x, y, Color.white);
+        wide.texture = wideSource;
+        wide.gameObject.AddComponent<ImageCornerRadius>().cornerRadius = 4f;
 
         Host.Run(12f);
         Assert.Equal(0.2f, stripRenderer.material.mainTextureOffset.x, 3);
@@ -168,6 +178,10 @@ public class LayoutTests
         Host.Frame(T);
         round = (Texture2D)map.texture;
         Assert.Equal(new[] { Color.clear, Color.white }, new[] { round.GetPixel(5, 1), round.GetPixel(5, 3) });
+        // A wide texture keeps its size and is masked about its own centre (8, 4).
+        round = (Texture2D)wide.texture;
+        Assert.Equal((16, 8), (round.width, round.height));
+        Assert.Equal(new[] { Color.white, Color.white, Color.clear, Color.clear }, new[] { round.GetPixel(12, 4), round.GetPixel(8, 0), round.GetPixel(13, 4), round.GetPixel(3, 4) });
 
         ParticlesPlayer player = Add<ParticlesPlayer>("Particles");
         player.particles = player.gameObject.AddComponent<ParticleSystem>();

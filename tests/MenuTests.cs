@@ -5,6 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>J5 main menu, J6 settings, J14 credits; builders of "MainScreen" and "CreditsScreen".</summary>
@@ -133,8 +134,16 @@ public class MenuTests
     [Fact]
     public void NoAdsUnpaidHidesLoadingAndKeepsAdsBoughtShowsShare()
     {
-        Menu menu = OpenMenu();
+        BillingProduct[] products = NPSettings.Billing.Products;
+        NPSettings.Billing.Products = new BillingProduct[0];
+        Menu menu;
+        try { menu = OpenMenu(); }
+        finally { NPSettings.Billing.Products = products; }
         GameObject spinner = menu.canvas.loadingPanel.loadingIndicator;
+        // No product list (the request failed): nothing throws, no loading is left up.
+        menu.main.SelectNoAds();
+        Assert.False(spinner.activeSelf || PlayerInfoController.Controller.HasRemoveAds());
+        StoreController.Controller.RequestBillingProducts();
 
         menu.main.SelectNoAds();
         Assert.False(spinner.activeSelf);
@@ -142,6 +151,17 @@ public class MenuTests
         Assert.Equal("Error", NPBinding.UI.alerts.Last().title);
         Assert.False(PlayerInfoController.Controller.HasRemoveAds());
         Assert.True(menu.canvas.noAdsButton.activeSelf);
+
+        // A character bought on the screen over the menu is no No-ads purchase.
+        NPBinding.Billing.MarkPurchased("com.example.duelito.buddy006");
+        PlayerScreenManager screen = PlayerScreenTests.Open();
+        screen.scrollViewManager.GoToScreen(6);
+        screen.SelectBuyPlayerButton();
+        Assert.Equal("Already Bought", NPBinding.UI.alerts.Last().title);
+        Assert.True(PlayerInfoController.Controller.GetCharacters()[6].unlocked);
+        Assert.False(PlayerInfoController.Controller.HasRemoveAds());
+        screen.SelectBackButton();
+        Host.Run(1f);
 
         NPBinding.Billing.MarkPurchased("com.example.duelito.noads");
         menu.main.SelectNoAds();

@@ -99,11 +99,12 @@ public class WheelTests
     }
 
     /// <summary>A returning player with these coins opens the prize screen over the main screen.</summary>
-    static void Open(int coins, int seed = 1)
+    static void Open(int coins, int seed = 1, int unlocked = 0)
     {
         World.BootReturning(seed);
         UnityEngine.Random.InitState(seed);
         Profile.AddCoins(coins);
+        for (int i = 1; i <= unlocked; i++) Profile.UnlockCharacter(i);
         Host.Scenes["PrizeScreen"] = BuildPrizeScreen;
         SceneController.Controller.LoadScene(SceneType.GetPrize, SceneManager.GetSceneByName("MainScreen"));
         Host.Frame(1f / 60f);
@@ -199,6 +200,11 @@ public class WheelTests
         Color text = Profile.GetCharacterTextColor(Profile.GetCurrentCharacter());
         Assert.Equal(text, wheel.wheelWodden.GetComponent<Image>().color);
         Assert.Equal(text, wheel.arrowManager.GetComponent<Image>().color);
+
+        // Only character 39 still locked: one character slot, coins fill the other four.
+        Open(260, 1, 38);
+        Assert.Equal(new[] { 39 }, Slots.Where(s => s.GetPrizeType() == PrizeType.Character).Select(s => s.PrizeValue()));
+        Assert.Equal(4, Slots.Count(s => s.GetPrizeType() == PrizeType.Coins));
     }
 
     [Fact]

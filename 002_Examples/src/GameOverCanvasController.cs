@@ -65,7 +65,7 @@ public class GameOverCanvasController : MonoBehaviour
 			prizeButtonsPanel.Manage();
 			
 			// Progress
-			if (GameController.Controller.LevelForPlayer() < GameController.Controller.MaxScoreLevel())
+			if (GameController.Controller.LevelForPlayer((int)GameController.Controller.score) < GameController.Controller.MaxScoreLevel())
 			{
 				progressPanel.gameObject.SetActive(true);
 				// The score of the game just played is passed so that the bar starts from the
@@ -79,8 +79,8 @@ public class GameOverCanvasController : MonoBehaviour
 			}
 			else
 			{
-			  // At or past the top level there is nothing left to unlock, so the panel stays
-			  // hidden.
+			  // A game that started at or past the top level has nothing left to unlock, so the
+			  // panel stays hidden.
 			  progressPanel.gameObject.SetActive(false);
 			}
 			

@@ -21,7 +21,7 @@ public class ImageCornerRadius : MonoBehaviour
         // The texture must be a readable Texture2D, because CalculateTexture calls GetPixels on
         // it.
         Texture2D mapTexture = mapImage.texture as Texture2D;
-        Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.height/2, mapTexture.width/2, mapTexture);
+        Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.width/2, mapTexture.height/2, mapTexture);
         mapImage.texture = roundMapTexture;
     }
 
@@ -33,7 +33,7 @@ public class ImageCornerRadius : MonoBehaviour
             // The source is the texture already masked, so pixels cleared earlier stay clear when
             // the radius grows.
             Texture2D mapTexture = mapImage.texture as Texture2D;
-            Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.height/2, mapTexture.width/2, mapTexture);
+            Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.width/2, mapTexture.height/2, mapTexture);
             mapImage.texture = roundMapTexture;
         }
     }
@@ -44,7 +44,7 @@ public class ImageCornerRadius : MonoBehaviour
     /// </summary>
     Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex){
         Color[] sourceColorArr = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
-        Texture2D newTex = new Texture2D(h, w);
+        Texture2D newTex = new Texture2D(w, h);
 
         for (int colorIterator = 0; colorIterator < h*w; colorIterator++){
             // Row-major walk: index = y*w + x, the same order in which GetPixels returns its

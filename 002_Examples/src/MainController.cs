@@ -120,6 +120,11 @@ public class MainController : MonoBehaviour
 	}
 
 	private void OnDidCompleteTransaction(bool completed){
+		// A transaction completed while another scene is over the menu is not the menu's own
+		// No-ads purchase.
+		if (!SceneController.Controller.IsCurrentScene (gameObject.scene)) {
+			return;
+		}
 		// The loading view is hidden for both outcomes. Ad removal is stored and the bottom button
 		// updated only on success.
 		canvasController.HideLoading ();

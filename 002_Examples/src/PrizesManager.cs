@@ -5,11 +5,12 @@ public class PrizesManager : MonoBehaviour {
     public PrizeSectionManager[]	prizeSectionManagers;
 
     /// <summary>
-    /// Fixed split of 3 characters, 1 skull and no spin, with coins filling the rest. Six sections
-    /// give 2 coin slots. Fewer than 4 sections would index past the array.
+    /// Split of up to 3 characters (no more than are still locked), 1 skull and no spin, with coins
+    /// filling the rest. Six sections give at least 2 coin slots. Fewer than 4 sections would index
+    /// past the array.
     /// </summary>
     public void Setup() {
-        int numCharacters = 3;
+        int numCharacters = Mathf.Min(3, PlayerInfoController.Controller.GetLockedCharacters().Count);
         int numSkull = 1;
         int numSpin = 0;
         int numCoins = prizeSectionManagers.Length - numCharacters - numSkull - numSpin;
@@ -40,8 +41,8 @@ public class PrizesManager : MonoBehaviour {
         List<int> alreadyRandom = new List<int>();
         for (int i = 0; i < numCharacters; i++) {
             int randomIndex = -1;
-            // Redraws until the index is new, and -1 forces at least one draw. The loop only ends
-            // if there are at least numCharacters distinct locked characters.
+            // Redraws until the index is new, and -1 forces at least one draw. Setup asks for no
+            // more characters than are locked, so the loop ends.
             while (alreadyRandom.IndexOf(randomIndex) != -1 || randomIndex == -1) {
                 randomIndex = charactersLockedIndex[Random.Range(0, charactersLockedIndex.Count)];
             }

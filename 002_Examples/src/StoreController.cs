@@ -154,7 +154,8 @@ public class StoreController : MonoBehaviour
 	}
 
 	public void BuyNoAds() {
-		BillingProduct product = GetProduct (NoAdsID);
+		// Without a product list the purchase goes on with no product, and fails like an unknown id.
+		BillingProduct product = HasProducts () ? GetProduct (NoAdsID) : null;
 		BuyItem (product);
 	}
 
