@@ -5,7 +5,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>J5 main menu, J6 settings, J14 credits; builders of "MainScreen" and "CreditsScreen".</summary>
@@ -134,11 +133,8 @@ public class MenuTests
     [Fact]
     public void NoAdsUnpaidHidesLoadingAndKeepsAdsBoughtShowsShare()
     {
-        BillingProduct[] products = NPSettings.Billing.Products;
-        NPSettings.Billing.Products = new BillingProduct[0];
-        Menu menu;
-        try { menu = OpenMenu(); }
-        finally { NPSettings.Billing.Products = products; }
+        Menu menu = null;
+        StoreTests.WithoutProducts(() => menu = OpenMenu());
         GameObject spinner = menu.canvas.loadingPanel.loadingIndicator;
         // No product list (the request failed): nothing throws, no loading is left up.
         menu.main.SelectNoAds();

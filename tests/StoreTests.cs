@@ -49,13 +49,19 @@ public class StoreTests
         Assert.Equal(2, told);
     }
 
-    [Fact]
-    public void FailedProductRequestAlertsKeepsNoListAndLockedPagesSayBuy()
+    /// <summary>Starts the game as a phone whose product request fails (no products in the settings).</summary>
+    internal static void WithoutProducts(System.Action start)
     {
         BillingProduct[] products = NPSettings.Billing.Products;
         NPSettings.Billing.Products = new BillingProduct[0];
-        try { World.BootReturning(); }
+        try { start(); }
         finally { NPSettings.Billing.Products = products; }
+    }
+
+    [Fact]
+    public void FailedProductRequestAlertsKeepsNoListAndLockedPagesSayBuy()
+    {
+        WithoutProducts(() => World.BootReturning());
 
         Assert.Equal("Error", LastAlert);
         Assert.False(Store.HasProducts());
