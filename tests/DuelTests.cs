@@ -82,7 +82,7 @@ public class DuelTests
         Assert.Equal(8, g.matchGame.enemyInfo.data.index);
         Assert.Matches(@"^5\.0\d\d$", s.circles.timeScoreText.GetComponent<Text>().text);
         RunUntil(() => g.gameState == State.NextGame);
-        Assert.Equal((5f, "Player_Shot_Anim", false), (s.camera.orthographicSize, g.playerStateManager.GetComponent<Animator>().currentState, g.enemyGO.activeSelf));
+        Assert.Equal((5f, "Player_Shot_Anim", false, true), (s.camera.orthographicSize, g.playerStateManager.GetComponent<Animator>().currentState, g.enemyGO.activeSelf, g.enemyStateManager.IsDead()));
         Assert.Contains("DuelOver_Shot_Anim", s.end.dueloverAnimator.played);
         Assert.Equal(("GREAT", 1, 100), (s.result.resultLabel.text, PlayerInfoController.Controller.GetPlayerInfo().deaths, PlayerInfoController.Controller.GetCoins()));
         RunUntil(() => PlayerInfoController.Controller.GetCoins() != 100, 1.9f);
@@ -183,6 +183,8 @@ public class DuelTests
         Assert.Equal((State.Continue, fill), (s.game.gameState, s.continuePanel.circleImage.fillAmount));
         s.continuePanel.SelectCoinsButton();
         Assert.Equal((State.Starting, 62), (s.game.gameState, PlayerInfoController.Controller.GetCoins()));
+        Host.Run(1f);
+        Assert.Equal(fill, s.continuePanel.circleImage.fillAmount); // the countdown ended with the choice
 
         // The ad is gone before the offer shows: video disabled, backgrounding does not pause, 5 s end the run.
         s = Offer(100, () => Advertisement.ready = false);

@@ -174,6 +174,12 @@ public class EffectsTests
         Assert.Equal("50", text.text);
         Host.Run(0.6f);
         Assert.Equal("60", text.text);
+        // A finished roll down leaves a later SetValue alone.
+        roll.SubtractValue(20);
+        Host.Run(0.6f);
+        roll.SetValue(5);
+        Host.Frame(T);
+        Assert.Equal("5", text.text);
     }
 
     [Fact]

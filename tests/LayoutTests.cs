@@ -59,7 +59,7 @@ public class LayoutTests
         World.Fresh();
         Canvas canvas = Add<Canvas>("Canvas");
         (canvas.gameObject.tag, canvas.scaleFactor) = ("Canvas", 2f);
-        Font font = new Font();
+        Font font = new Font { dynamic = true };
         font.advances['W'] = 20;
         ImageAndTextCenter center = Add<ImageAndTextCenter>("Center");
         center.imageGO = Rect("Icon", 40f, 40f, center.transform).gameObject;
@@ -178,6 +178,9 @@ public class LayoutTests
         Host.Frame(T);
         round = (Texture2D)map.texture;
         Assert.Equal(new[] { Color.clear, Color.white }, new[] { round.GetPixel(5, 1), round.GetPixel(5, 3) });
+        corner.cornerRadius = 5f; // growing again brings back the source pixels, and the last mask is freed
+        Host.Frame(T);
+        Assert.Equal((Color.white, true), (((Texture2D)map.texture).GetPixel(5, 1), round == null));
         // A wide texture keeps its size and is masked about its own centre (8, 4).
         round = (Texture2D)wide.texture;
         Assert.Equal((16, 8), (round.width, round.height));

@@ -11,7 +11,7 @@ public class ProfileTests
     static PlayerInfoController P => PlayerInfoController.Controller;
 
     /// <summary>Quits and starts the game again on the same data folder.</summary>
-    static void Restart()
+    internal static void Restart()
     {
         string folder = Host.DataPath;
         Host.Reset();
@@ -124,5 +124,11 @@ public class ProfileTests
         Restart();
         Assert.Equal(0, P.GetCoins());
         Assert.True(ObscuredPrefs.HasKey(PlayerData.Keys.Info.userId));
+
+        // A profile starting where nothing listens for its load.
+        World.Fresh();
+        World.Add<PlayerInfoController>("Profile");
+        Host.Frame(1f / 60f);
+        Assert.True(P.IsFirstTime());
     }
 }

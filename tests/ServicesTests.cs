@@ -32,6 +32,8 @@ public class ServicesTests
 
         Assert.Equal(900, Player.GetBestScore());
         Assert.Equal(900L, NPBinding.CloudServices.values["bestScore"]);
+        ProfileTests.Restart();
+        Assert.Equal(900, Player.GetBestScore());
     }
 
     [Fact]

@@ -212,6 +212,7 @@ public class WheelTests
     {
         Open(450);
         foreach (PrizeSectionManager s in Slots) s.Setup(PrizeType.Character, 7);
+        canvas.SelectSpinButton(); // tapped before the automatic spin, which then does not charge again
         SpinAndStop();
         Assert.DoesNotContain(7, Profile.GetLockedCharacters());
         Assert.True(Won.characterWonText.activeSelf);
@@ -256,6 +257,7 @@ public class WheelTests
         Assert.Equal(2, arrow.Index(150f));
         Assert.Equal(2, arrow.Index(119.5f));
         Assert.Equal(0, arrow.Index(359.5f));
+        Assert.Equal(5, arrow.Index(-30f));
 
         int boundaries = 0;
         for (float a = 150f; a < 150f + 720f; a += 8f)
@@ -266,5 +268,8 @@ public class WheelTests
         Assert.Equal(12, boundaries);
         Assert.Equal(boundaries, tick.playCount);
         Assert.Equal(20f, arrow.transform.eulerAngles.z);
+        arrow.SetupArrow(60f, 290f);
+        arrow.ManageCollision(-50f); // 310°: past the 300° boundary
+        Assert.Equal(boundaries + 1, tick.playCount);
     }
 }

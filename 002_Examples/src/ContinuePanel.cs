@@ -72,8 +72,8 @@ public class ContinuePanel : MonoBehaviour
     {              
         float totalSeconds = 5f;
         float seconds = 0f;
-        // The loop ends only once 5 s have elapsed and shouldCancel is also set.
-        while (seconds < totalSeconds || !shouldCancel)
+        // The loop ends once 5 s have elapsed or the offer is cancelled.
+        while (seconds < totalSeconds && !shouldCancel)
         {
             if (!shouldPause) {
                 seconds += Time.deltaTime;
@@ -87,8 +87,6 @@ public class ContinuePanel : MonoBehaviour
                 bkgAudioSource.Stop();
                 if (CountdownDidFinish != null) {
                     CountdownDidFinish();
-                    // Cancelling after the callback lets the loop exit on its next check. Without
-                    // a listener, nothing here sets it.
                     shouldCancel = true;
                 }
             } 
@@ -125,7 +123,7 @@ public class ContinuePanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Clearing the pause lets a paused countdown advance to 5 s and end.
+    /// Ends the countdown, paused or not, without raising CountdownDidFinish.
     /// </summary>
     public void Finish() {
         bkgAudioSource.Stop();

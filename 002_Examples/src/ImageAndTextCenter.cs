@@ -38,6 +38,9 @@ public class ImageAndTextCenter : MonoBehaviour
         Font font = text.font;
         CharacterInfo characterInfo = new CharacterInfo();
 
+        // A dynamic font answers only for characters already in its texture at that size.
+        font.RequestCharactersInTexture(message, (int)(text.fontSize/scaleFactor));
+
         // Newlines are skipped, so multi-line text is measured as one long line.
         char[] arr = message.ToCharArray();
 

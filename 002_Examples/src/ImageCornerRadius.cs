@@ -6,6 +6,7 @@ public class ImageCornerRadius : MonoBehaviour
 
     public float cornerRadius;
     float currentCornerRadius;
+    Texture2D sourceTexture;
 
     // Start is called before the first frame update
     void Start()
@@ -21,6 +22,7 @@ public class ImageCornerRadius : MonoBehaviour
         // The texture must be a readable Texture2D, because CalculateTexture calls GetPixels on
         // it.
         Texture2D mapTexture = mapImage.texture as Texture2D;
+        sourceTexture = mapTexture;
         Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.width/2, mapTexture.height/2, mapTexture);
         mapImage.texture = roundMapTexture;
     }
@@ -30,9 +32,10 @@ public class ImageCornerRadius : MonoBehaviour
         if(cornerRadius != currentCornerRadius){
             currentCornerRadius = cornerRadius;
             RawImage mapImage = GetComponent<RawImage>();
-            // The source is the texture already masked, so pixels cleared earlier stay clear when
-            // the radius grows.
-            Texture2D mapTexture = mapImage.texture as Texture2D;
+            // The source is the original texture, so pixels cleared earlier come back when the
+            // radius grows. The texture masked before is no longer shown and is destroyed.
+            Texture2D mapTexture = sourceTexture;
+            Destroy(mapImage.texture);
             Texture2D roundMapTexture = CalculateTexture(mapTexture.height, mapTexture.width, cornerRadius, mapTexture.width/2, mapTexture.height/2, mapTexture);
             mapImage.texture = roundMapTexture;
         }

@@ -81,7 +81,10 @@ public class PlayerInfoController : MonoBehaviour
 			SavePlayerData();
 		}
 		//save or load player data, depends of the existence of the player data save in ObscuredPrefs
-		PlayerDataDidLoad();
+		if (PlayerDataDidLoad != null)
+		{
+			PlayerDataDidLoad();
+		}
 	}
 
 	/// <summary>
@@ -601,6 +604,7 @@ public class PlayerInfoController : MonoBehaviour
 			{
 				ManageCloudValue(_changedKey);
 			}
+			SavePlayerData();
 		}
 	}
 
@@ -613,7 +617,7 @@ public class PlayerInfoController : MonoBehaviour
 	{
 		// The merge keeps the larger value for counters, best score and gift time, and ORs
 		// firstTime and unlocks. The cloud value wins outright for the selected character and
-		// item. Merged values change memory only and are not written to the prefs here.
+		// item. The caller writes the merged values to the prefs.
 		if (_changedKey.Equals(PlayerData.Keys.Info.bestScore))
 		{
 			// The cloud long is narrowed to int before it is compared.

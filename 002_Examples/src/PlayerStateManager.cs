@@ -71,6 +71,7 @@ public class PlayerStateManager : MonoBehaviour
     }
     public void StartDead(Color color, int faceIndex)
     {
+        state = PlayerState.Dead;
         PlayDeadByPieces(color, faceIndex);
     }
     /// <summary>
@@ -93,8 +94,8 @@ public class PlayerStateManager : MonoBehaviour
     {
         Vector3 position = gameObject.transform.localPosition;
         GameObject sparkle = Instantiate(Resources.Load("Hit")) as GameObject;
-        sparkle.transform.localPosition = new Vector3(position.x, position.y, position.z);
         sparkle.transform.parent = gameObject.transform.parent;
+        sparkle.transform.localPosition = new Vector3(position.x, position.y, position.z);
 
         // Lifetime is the length of the current state of layer 0 at spawn time.
         Destroy(sparkle, sparkle.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length);

@@ -46,9 +46,13 @@ public class ValueAnimLabel:MonoBehaviour {
     void ManageCoroutines() {
         if (AddValueCoroutine != null) {
             StopCoroutine (AddValueCoroutine);
+            AddValueCoroutine = null;
+            shouldAddValue = false;
             valueLabel.text = finalValue.ToString ();
         } else if (SubtractValueCoroutine != null) {
             StopCoroutine (SubtractValueCoroutine);
+            SubtractValueCoroutine = null;
+            shouldSubtractValue = false;
             valueLabel.text = finalValue.ToString ();
         }
     }
@@ -105,7 +109,7 @@ public class ValueAnimLabel:MonoBehaviour {
             if (currentValue < finalValue) {
                 currentValue = finalValue;
                 value = finalValue;
-                shouldAddValue = false;
+                shouldSubtractValue = false;
             }
             valueLabel.text = Convert.ToInt32 (currentValue).ToString ();
             yield return null;
@@ -132,7 +136,7 @@ public class ValueAnimLabel:MonoBehaviour {
             if (currentValue < finalValue) {
                 currentValue = finalValue;
                 value = finalValue;
-                shouldAddValue = false;
+                shouldSubtractValue = false;
             }
             valueLabel.text = Convert.ToInt32 (currentValue).ToString ();
         }

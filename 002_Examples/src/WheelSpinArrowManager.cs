@@ -23,7 +23,7 @@ public class WheelSpinArrowManager : MonoBehaviour {
             return;
         }
         if (angle < 0) {
-            angle = Mathf.Abs(angle) + (180f - Mathf.Abs(angle));
+            angle = 180f + (180f - Mathf.Abs(angle));
         }
         if (angle < controlAngle && count > 1) {
             count = 0;
@@ -49,7 +49,7 @@ public class WheelSpinArrowManager : MonoBehaviour {
     }
     public int Index(float angle) {
         if (angle < 0) {
-            angle = Mathf.Abs(angle) + (180f - Mathf.Abs(angle));
+            angle = 180f + (180f - Mathf.Abs(angle));
         }
         // The extra degree keeps an angle just short of a boundary in the next slot: 119.5° gives
         // 120.5 / 60 = 2, and 359.5° wraps to slot 0.

@@ -39,12 +39,15 @@ public class WheelSpinCanvasController : MonoBehaviour {
         // the label outline.
         wheelSpinPanel.Setup(textColor, textColor);
         infoLabel.GetComponent<CustomOutline>().effectColor = color;
-        // The first spin starts by itself after 0.5 s and is still refused when coins are short.
+        // The first spin starts by itself after 0.5 s unless the player has already spun, and is
+        // still refused when coins are short.
         StartCoroutine(StartSpin());
     }
     IEnumerator StartSpin() {
         yield return new WaitForSeconds(0.5f);
-        SelectSpinButton();
+        if (spinButton.activeSelf) {
+            SelectSpinButton();
+        }
     }
 
     void ManageSpinButton() {

@@ -107,14 +107,24 @@ namespace UnityEngine
 
 	public struct CharacterInfo { public int advance; }
 
-	/// <summary>A font whose glyph advances the host sets (per character, else the default advance).</summary>
+	/// <summary>
+	/// A font whose glyph advances the host sets (per character, else the default advance). A dynamic
+	/// font answers only for characters requested into its texture at that size.
+	/// </summary>
 	public class Font : Object
 	{
 		public readonly Dictionary<char, int> advances = new Dictionary<char, int>();
 		public int defaultAdvance = 10;
+		public bool dynamic;
+		readonly HashSet<(char, int)> requested = new HashSet<(char, int)>();
+		public void RequestCharactersInTexture(string characters, int size)
+		{
+			foreach (char ch in characters) requested.Add((ch, size));
+		}
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
 		{
 			info = new CharacterInfo { advance = advances.TryGetValue(ch, out var a) ? a : defaultAdvance };
+			if (dynamic && !requested.Contains((ch, size))) { info = new CharacterInfo(); return false; }
 			return true;
 		}
 	}
