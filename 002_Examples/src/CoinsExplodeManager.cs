@@ -7,6 +7,7 @@ public class CoinsExplodeManager : MonoBehaviour
     public float timeToAnimParticle = 0.75f;
 
     private int count;
+    private int numParticles;
     private UnityAction ExplodeDidFinish;
     private bool callExplodedDidFinish = true;
 
@@ -21,6 +22,7 @@ public class CoinsExplodeManager : MonoBehaviour
     /// </summary>
     public void StartExplode(Vector2 destiny, int num, UnityAction callback) {
         if(callback != null) ExplodeDidFinish += callback;
+        numParticles = num;
         
         for (int i = 0; i < num; i++) {
             CoinParticle particle = particles[i];
@@ -39,8 +41,8 @@ public class CoinsExplodeManager : MonoBehaviour
             }
         }
 
-        // Destruction counts finishes against the whole particles array, not against num.
-        if (count >= particles.Length) {
+        // Destruction waits for the num particles that were started.
+        if (count >= numParticles) {
             Destroy(this.gameObject, 0.1f);
         }
     }

@@ -216,15 +216,15 @@ public class GameOverCanvasController : MonoBehaviour
         if (shouldUpdateProgress)
         {
           shouldUpdateProgress = false;
-          // The delay is the length of the state that is current now; because Play takes effect on
-          // the next update, this may not be the show clip.
-          StartCoroutine(UpdateProgress(animator.GetCurrentAnimatorStateInfo(0).length));
+          StartCoroutine(UpdateProgress());
         }
     }
     
-	IEnumerator UpdateProgress(float delay)
+	IEnumerator UpdateProgress()
 	{
-			yield return new WaitForSeconds(delay);
+			// Play takes effect on the next update, so the show clip's length is read a frame later.
+			yield return null;
+			yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
 			progressPanel.AddValue((int)GameController.Controller.score);
 	}    
     

@@ -38,6 +38,7 @@ public class GameplayCanvasController : MonoBehaviour
 
     private bool isPaused = false;
     private bool isPauseVisible;
+    private Coroutine pauseVisibleCoroutine;
 
     private int continueCoins = 50;
 
@@ -122,8 +123,9 @@ public class GameplayCanvasController : MonoBehaviour
     private IEnumerator HideUI(Animator canvasAnimator, GameplayCanvasCallback callback)
     {
         canvasAnimator.Play("SoloGameplayCanvas_HideButtons");
-        // Waits for the hide clip plus half a second; the state info is read on the same frame as
-        // Play, so the length may still be the previous state's until the animator updates.
+        // Waits for the hide clip plus half a second; Play takes effect on the next update, so the
+        // length is read a frame later.
+        yield return null;
         yield return new WaitForSeconds(canvasAnimator.GetCurrentAnimatorStateInfo(0).length + 0.5f);
         callback();
     }
@@ -273,7 +275,7 @@ public class GameplayCanvasController : MonoBehaviour
         pauseAnimator.Play("PauseButton_Show");
         // The button counts as visible only half a second after its show animation starts, so
         // backgrounding during that window does not pause.
-        StartCoroutine(StartPauseVisible());
+        pauseVisibleCoroutine = StartCoroutine(StartPauseVisible());
     }
 
     private IEnumerator StartPauseVisible()
@@ -284,6 +286,10 @@ public class GameplayCanvasController : MonoBehaviour
 
     public void HidePauseButton()
     {
+        if (pauseVisibleCoroutine != null)
+        {
+            StopCoroutine(pauseVisibleCoroutine);
+        }
         isPauseVisible = false;
         pauseAnimator.Play("PauseButton_Hide");
     }

@@ -53,6 +53,11 @@ public class MusicManager : MonoBehaviour
 		PlayerInfoController.SettingsDidChange += HandleSettingsDidChange;
 	}
 
+	private void OnDisable(){
+		PlayerInfoController.PlayerDataDidLoad -= HandlePlayerDataDidLoad;
+		PlayerInfoController.SettingsDidChange -= HandleSettingsDidChange;
+	}
+
 	public void HandlePlayerDataDidLoad(){
 		musicActive = PlayerInfoController.Controller.HasMusic ();
 	}

@@ -13,6 +13,7 @@ public class PlaceManager : MonoBehaviour
         backgroundRender.color = primaryColor;
         borderRender.color = secondaryColor;
         bkgBorderRender.color = secondaryColor;
+        bkgTopBorderRender.color = secondaryColor;
         foreach (var cr in contentRenders)
         {
             cr.color = contentColor;

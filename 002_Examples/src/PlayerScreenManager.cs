@@ -69,6 +69,8 @@ public class PlayerScreenManager : MonoBehaviour
 
     void OnDisable(){
         scrollViewManager.OnSelectionChangeStartEvent.RemoveAllListeners();
+        scrollViewManager.OnSelectionPageChangedEvent.RemoveAllListeners();
+        scrollViewManager.OnSelectionChangeEndEvent.RemoveAllListeners();
         StoreController.Controller.OnDidCompleteTransaction -= OnDidCompleteTransaction;
     }
 

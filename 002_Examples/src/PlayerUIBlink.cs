@@ -19,6 +19,7 @@ public class PlayerUIBlink : MonoBehaviour {
 	public void StopBlink()
 	{
 		isBlinkDisabled = true;
+		ChangeFaceToDefault();
 	}
 	/// <summary>
 	/// Only caches sprites; the shown face changes on the next blink step.
@@ -63,7 +64,8 @@ public class PlayerUIBlink : MonoBehaviour {
 		faceImage.sprite = currentFaceBlinkSprite;
 	}
 	/// <summary>
-	/// Unlike StopBlink, EnableBlink here resets the face to its default sprite.
+	/// Unlike StopBlink, DisableBlink leaves the face as it is; EnableBlink resets it to its default
+	/// sprite.
 	/// </summary>
 	void DisableBlink()
 	{

@@ -64,6 +64,6 @@ public class PlayerUIManager : MonoBehaviour
     }
 
     public void ManageScale(float x, float y){
-        transform.localScale = new Vector2(x, y);
+        transform.localScale = new Vector3(x, y, 1f);
     }
 }

@@ -10,8 +10,8 @@ public class SFXOnOffController : MonoBehaviour
 
 	void Start ()
 	{
-		// Subscribes in Start but unsubscribes in OnDisable, so after the object is re-enabled it
-		// no longer hears setting changes.
+		// Subscribes in Start and unsubscribes in OnDestroy, so it hears setting changes while
+		// disabled too.
 		PlayerInfoController.SettingsDidChange += HandleSettingsDidChange;
 
 		// Only sources on this object are read, and only once; sources added later are not
@@ -30,7 +30,7 @@ public class SFXOnOffController : MonoBehaviour
 		ActivateAudioSource (PlayerInfoController.Controller.HasSFX ());
 	}
 
-	void OnDisable() {
+	void OnDestroy() {
 		PlayerInfoController.SettingsDidChange -= HandleSettingsDidChange;
 	}
 }

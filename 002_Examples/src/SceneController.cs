@@ -214,8 +214,9 @@ public class SceneController : MonoBehaviour
 
 	IEnumerator StartUnloadShowScene(string scene) {
 		ShowBackgroundUI ();
-		// Reads the length of the current layer-0 state on the same frame as Play, so it may still
-		// be the length of the previous state.
+		// Play takes effect on the next update, so the length of the new state is read a frame
+		// later.
+		yield return null;
 		yield return new WaitForSeconds (this.backgroundAnimator.GetCurrentAnimatorStateInfo (0).length);
 		SceneManager.UnloadSceneAsync (scene);
 	}
@@ -226,6 +227,7 @@ public class SceneController : MonoBehaviour
 
 	IEnumerator StartUnloadHideScene(string scene) {
 		HideBackgroundUI ();
+		yield return null;
 		yield return new WaitForSeconds (this.backgroundAnimator.GetCurrentAnimatorStateInfo (0).length);
 		SceneManager.UnloadSceneAsync (scene);
 	}

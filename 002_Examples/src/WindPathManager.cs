@@ -22,6 +22,7 @@ public class WindPathManager : MonoBehaviour {
         Color mygreen = new Color(color.r, color.g, color.b, 0.3f);
         Gradient gradient = new Gradient();
         gradient.colorKeys = new GradientColorKey[]{new GradientColorKey(mygreen, 0.0f), new GradientColorKey(mygreen, 1.0f) };
+        gradient.alphaKeys = new GradientAlphaKey[]{new GradientAlphaKey(mygreen.a, 0.0f), new GradientAlphaKey(mygreen.a, 1.0f) };
         trailRenderer.colorGradient = gradient;
         pathMagic.Rewind();
         pathMagic.Play();

@@ -19,8 +19,7 @@ public class WonPrizePanel : MonoBehaviour {
     public void Show(PrizeType prizeType, UnityAction callback) {
         animator.Play("WonPrizePanel_Show");
         if (prizeType == PrizeType.Coins) {
-            // The burst waits the current state's length minus 0.1 s.
-            StartCoroutine(StartCoinsExplode(animator.GetCurrentAnimatorStateInfo(0).length - 0.1f, callback));
+            StartCoroutine(StartCoinsExplode(callback));
         }
         else {
             callback();
@@ -50,8 +49,11 @@ public class WonPrizePanel : MonoBehaviour {
         }
     }
 
-    public IEnumerator StartCoinsExplode(float delay, UnityAction callback) {
-        yield return new WaitForSeconds(delay);
+    public IEnumerator StartCoinsExplode(UnityAction callback) {
+        // The burst waits the show clip's length minus 0.1 s; Play takes effect on the next
+        // update, so the length is read a frame later.
+        yield return null;
+        yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length - 0.1f);
         GameObject coinsExplode = Instantiate(coinsNotification);
         coinsExplode.transform.SetParent(transform);
         coinsExplode.transform.localPosition = wonPrize.transform.localPosition;

@@ -35,7 +35,14 @@ namespace UnityEngine
 
 	public class TrailRenderer : Renderer { public Gradient colorGradient; }
 
-	public class Gradient { public GradientColorKey[] colorKeys; }
+	public class Gradient { public GradientColorKey[] colorKeys; public GradientAlphaKey[] alphaKeys; }
+
+	public struct GradientAlphaKey
+	{
+		public float alpha;
+		public float time;
+		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+	}
 
 	public struct GradientColorKey
 	{
