@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J1: start and first scene.</summary>
+/// <summary>Start and first scene.</summary>
 public class BootTests
 {
     static string Song() => SceneController.Controller.musicManager.audioSource.AudioSource.clip.name;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using State = GameplayController.GameState;
 
-/// <summary>J7: the solo duel, from GameplayController.Start to the game-over scene, and its rules.</summary>
+/// <summary>The solo duel, from GameplayController.Start to the game-over scene, and its rules.</summary>
 public class DuelTests
 {
     static void RunUntil(Func<bool> done, float max = 30f)

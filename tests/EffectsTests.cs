@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>J22: self-cleaning effects.</summary>
+/// <summary>Self-cleaning effects.</summary>
 public class EffectsTests
 {
     const float T = 1f / 60f;

@@ -53,7 +53,7 @@ public static class PrizeParts
     }
 }
 
-/// <summary>J11: the game-over screen (score, progress, prizes, buttons).</summary>
+/// <summary>The game-over screen (score, progress, prizes, buttons).</summary>
 public class GameOverTests
 {
     const string Gift = "giftTimestamp";
@@ -381,7 +381,7 @@ public class GameOverTests
     }
 }
 
-/// <summary>J16: interstitial and rewarded video ads.</summary>
+/// <summary>Interstitial and rewarded video ads.</summary>
 public class AdsTests
 {
     static AudioSource Music => SceneController.Controller.musicManager.audioSource.AudioSource;

@@ -7,7 +7,7 @@ using UnityEngine.UI.Extensions.Examples;
 using Xunit;
 using static World;
 
-/// <summary>J23 layout and drawing helpers, J27 UI-extension examples.</summary>
+/// <summary>Layout and drawing helpers, UI-extension examples.</summary>
 public class LayoutTests
 {
     const float T = 1f / 60f;

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J5 main menu, J6 settings, J14 credits; builders of "MainScreen" and "CreditsScreen".</summary>
+/// <summary>Main menu, settings, credits; builders of "MainScreen" and "CreditsScreen".</summary>
 public class MenuTests
 {
     public sealed class Menu

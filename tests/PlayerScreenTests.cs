@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-/// <summary>J13: character select, the "PlayerScreen" loaded over the main screen as the menu loads it.</summary>
+/// <summary>Character select, the "PlayerScreen" loaded over the main screen as the menu loads it.</summary>
 public class PlayerScreenTests
 {
     static PlayerScreenManager screen;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J2: the player profile kept by PlayerInfoController across restarts.</summary>
+/// <summary>The player profile kept by PlayerInfoController across restarts.</summary>
 public class ProfileTests
 {
     static PlayerInfoController P => PlayerInfoController.Controller;

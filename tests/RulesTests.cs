@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>J4: level rules of GameController over the player's level score.</summary>
+/// <summary>Level rules of GameController over the player's level score.</summary>
 public class RulesTests
 {
     static GameController G => GameController.Controller;

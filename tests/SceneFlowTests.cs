@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>J20: SceneController's scene stack, background branches and input, and SceneInfo's mapping.</summary>
+/// <summary>SceneController's scene stack, background branches and input, and SceneInfo's mapping.</summary>
 public class SceneFlowTests
 {
     static SceneController Sc => SceneController.Controller;

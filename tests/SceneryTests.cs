@@ -6,7 +6,7 @@ using Xunit;
 using static World;
 using Swipe = MiniGestureRecognizer.SwipeDirection;
 
-/// <summary>J21 gameplay scenery, J24 swipes, J26 twist.</summary>
+/// <summary>Gameplay scenery, swipes, twist.</summary>
 public class SceneryTests
 {
     const float T = 1f / 60f;

@@ -6,7 +6,7 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 using CharacterInfo = PlayerData.CharacterInfo;
 
-/// <summary>J3 cloud merge, J17 sign-in and leaderboards, J18 sharing, J19 music and sound.</summary>
+/// <summary>Cloud merge, sign-in and leaderboards, sharing, music and sound.</summary>
 public class ServicesTests
 {
     static PlayerInfoController Player => PlayerInfoController.Controller;

@@ -4,7 +4,7 @@ using UnityEngine.UI.Extensions;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-/// <summary>J15: the store of the boot scene, products from the game's settings file.</summary>
+/// <summary>The store of the boot scene, products from the game's settings file.</summary>
 public class StoreTests
 {
     const string NoAds = "com.example.duelito.noads";

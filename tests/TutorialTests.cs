@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J10 tutorial: welcome, steps read by the guide, practice round, back to the main screen.</summary>
+/// <summary>Tutorial: welcome, steps read by the guide, practice round, back to the main screen.</summary>
 public class TutorialTests
 {
     static TutorialController tuto;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J25: colour and random helpers, duel button looks, bot names and match data dictionaries.</summary>
+/// <summary>Colour and random helpers, duel button looks, bot names and match data dictionaries.</summary>
 public class UtilityTests
 {
     static void Near(float expected, float actual) => Assert.True(Math.Abs(expected - actual) < 0.01f, expected + " vs " + actual);

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J8 versus match and J9 versus game over.</summary>
+/// <summary>Versus match and versus game over.</summary>
 public class VersusTests
 {
     static VersusGameplayController vs;

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J12: the wheel of prizes.</summary>
+/// <summary>The wheel of prizes.</summary>
 public class WheelTests
 {
     static WheelSpinCanvasController canvas;
