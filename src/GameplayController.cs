@@ -100,8 +100,8 @@ public class GameplayController : MonoBehaviour
 
         var playerInfo = PlayerInfoController.Controller.GetPlayerInfo();
         matchGame = new MatchGame(playerInfo, MatchGame.SoloMatchRounds());
-        var nInfo = CreateBot();
-        SetupMatch(playerInfo, nInfo);
+        var enemyInfo = CreateBot();
+        SetupMatch(playerInfo, enemyInfo);
 
         SetupInfoAndPlace(playerInfo.character);
         SetupPlayers();
@@ -161,10 +161,10 @@ public class GameplayController : MonoBehaviour
         SaveBaseRepeatTapTime();
         enemyBot = EnemyBot.CreateBot(baseFirstTap, baseTap, baseRepeatTap, baseFails, baseFailsFirst, matchGame.CurrentMatchRound().circles, level, matchGame.CurrentMatchRound().roundType);
         ResetTapAverages();
-        string name = EnemyBot.GenerateBotName(UnityEngine.Random.Range(4, 9));
+        string botName = EnemyBot.GenerateBotName(UnityEngine.Random.Range(4, 9));
         // Bot level scales with the player's level: at level 0 the value is drawn from 10 to 49,
         // at level 2 from 30 to 149.
-        return new PlayerInfo(name, "00000", UnityEngine.Random.Range(0, PlayerInfoController.Controller.GetTotalCharacters()), UnityEngine.Random.Range(0, 5), 0, UnityEngine.Random.Range(10 * (level + 1), 50 * (level + 1)), 0);
+        return new PlayerInfo(botName, "00000", UnityEngine.Random.Range(0, PlayerInfoController.Controller.GetTotalCharacters()), UnityEngine.Random.Range(0, 5), 0, UnityEngine.Random.Range(10 * (level + 1), 50 * (level + 1)), 0);
     }
 
     /// <summary>
@@ -317,11 +317,11 @@ public class GameplayController : MonoBehaviour
                     bool hasAdAvailable = AdsController.Controller.HasVideoAd();
                     // Every other game, counted by numGames, qualifies for the continue offer even
                     // with a low score.
-                    bool hasGamePlayers = (Int32)(GameController.Controller.numGames % 2) == 0;
+                    bool isEvenGameCount = (Int32)(GameController.Controller.numGames % 2) == 0;
                     // A loss offers the continue only when the score reaches half the best, for
                     // example 50 with a best of 100, or on an even game count, and then also needs
                     // an unused continue, a ready ad and a nonzero score.
-                    if ((score >= (int)(bestScore * 0.5f)) || hasGamePlayers)
+                    if ((score >= (int)(bestScore * 0.5f)) || isEvenGameCount)
                     {
                         if (shouldShowContinue && hasAdAvailable && score != 0)
                             ChangeToState(GameState.Continue);
@@ -405,10 +405,10 @@ public class GameplayController : MonoBehaviour
 
     }
 
-    private void UpdateCoins(int coins)
+    private void UpdateCoins(int coinsToAdd)
     {
-        PlayerInfoController.Controller.AddCoins(coins);
-        canvasController.AddCoins(coins);
+        PlayerInfoController.Controller.AddCoins(coinsToAdd);
+        canvasController.AddCoins(coinsToAdd);
     }
 
     void EnemyShot()
