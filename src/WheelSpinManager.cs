@@ -145,9 +145,9 @@ public class WheelSpinManager : MonoBehaviour {
     void AnimatePiece(PrizeSectionManager prizeSection, int index) {
         currentPieceIndex = index;
         GameObject piece = pieces[index];
-        int selectedPieceIndex = wheelWodden.transform.GetSiblingIndex();
+        int wheelSiblingIndex = wheelWodden.transform.GetSiblingIndex();
         // Moves the won piece to just before wheelWodden in sibling order.
-        piece.transform.SetSiblingIndex(selectedPieceIndex-1);
+        piece.transform.SetSiblingIndex(wheelSiblingIndex-1);
         piece.GetComponent<Animator>().Play("WheelSection_Anim");
         canvasController.ShowWonScreen(prizeSection.GetPrizeType(), prizeSection.PrizeValue());
 
