@@ -23,9 +23,9 @@ public class PlaceController : MonoBehaviour {
         borderRender.color = secondaryColor;
         bkgBorderRender.color = secondaryColor;
         bkgTopBorderRender.color = secondaryColor;
-        foreach (var pg in placeGroups)
+        foreach (var placeGroup in placeGroups)
         {
-            pg.Setup(primaryColor, contentColor);
+            placeGroup.Setup(primaryColor, contentColor);
         }
         SetupWeather(contentColor);
     }

@@ -11,8 +11,8 @@ public class PlaceGroupController : MonoBehaviour {
 	public void Setup(Color primaryColor, Color contentColor)
 	{
 		bkgRenderer.color = primaryColor;
-		foreach (var cr in contentRenderers) {
-			cr.color = contentColor; 
+		foreach (var contentRenderer in contentRenderers) {
+			contentRenderer.color = contentColor; 
 		}
 	}
 }
