@@ -26,11 +26,11 @@ public class ButtonExplodeManager : MonoBehaviour
 	{
 		StartCoroutine(DestroyAll());
 
-		foreach(GameObject obj in particles)
+		foreach(GameObject particle in particles)
 		{
-			obj.GetComponent<Image>().color = color;
+			particle.GetComponent<Image>().color = color;
 
-			Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
+			Rigidbody2D body = particle.GetComponent<Rigidbody2D>();
 			Vector2 force = new Vector2(Random.Range(-4000f, 4000f), Random.Range(-1000f, 5000f));
 			float torque = Random.Range(20f, 360f);
 			
@@ -43,11 +43,11 @@ public class ButtonExplodeManager : MonoBehaviour
 	{
 		StartCoroutine(DestroyAll());
 		
-		foreach(GameObject obj in particles)
+		foreach(GameObject particle in particles)
 		{
-			obj.GetComponent<Image>().color = color;
+			particle.GetComponent<Image>().color = color;
 
-			Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
+			Rigidbody2D body = particle.GetComponent<Rigidbody2D>();
 			// The y range is reversed and gravity is negated, so pieces fly and fall downward.
 			// Random.Range accepts min greater than max.
 			Vector2 force = new Vector2(Random.Range(-4000f, 4000f), Random.Range(1000f, -5000f));
