@@ -28,16 +28,16 @@ public class CoinsNotification : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows "+num", plays the show animation and spawns num coins after 0.15 s. SetupBasic does
+    /// Shows "+coinCount", plays the show animation and spawns coinCount coins after 0.15 s. SetupBasic does
     /// the same without the label or animation.
     /// </summary>
-    public void Setup(int num, Vector3 destiny, UnityEngine.Events.UnityAction callback) {
+    public void Setup(int coinCount, Vector3 destiny, UnityEngine.Events.UnityAction callback) {
         // ? Setup
         xLimit = Screen.width * 0.5f;
-        totalCoins = num;
+        totalCoins = coinCount;
 
         // ? Setup label
-        valueLabel.text = "+" + num.ToString();
+        valueLabel.text = "+" + coinCount.ToString();
         
         // ? Animation
         animator.Play("CoinsNotification_Show");
@@ -50,13 +50,13 @@ public class CoinsNotification : MonoBehaviour {
         }
 
         // Coroutines
-        StartCoroutine(StartParticles(num, destiny, ParticleDidFinish, timeToBegin));
+        StartCoroutine(StartParticles(coinCount, destiny, ParticleDidFinish, timeToBegin));
     }
 
-    public void SetupBasic(int num, Vector3 destiny, UnityEngine.Events.UnityAction callback) {
+    public void SetupBasic(int coinCount, Vector3 destiny, UnityEngine.Events.UnityAction callback) {
         // ? Setup
         xLimit = Screen.width * 0.5f;
-        totalCoins = num;
+        totalCoins = coinCount;
         
         // ? Initial Delay
         float timeToBegin = 0.15f;
@@ -66,19 +66,19 @@ public class CoinsNotification : MonoBehaviour {
         }
 
         // Coroutines
-        StartCoroutine(StartParticles(num, destiny, ParticleDidFinish, timeToBegin));
+        StartCoroutine(StartParticles(coinCount, destiny, ParticleDidFinish, timeToBegin));
     }
 
     /// <summary>
     /// Each coin starts at a random point within half the screen width of the container, in local
     /// units. The spawn sound plays once for the whole batch.
     /// </summary>
-    private IEnumerator StartParticles(int num, Vector3 destiny, UnityEngine.Events.UnityAction callback, float timeToStart) {
+    private IEnumerator StartParticles(int coinCount, Vector3 destiny, UnityEngine.Events.UnityAction callback, float timeToStart) {
         yield return new WaitForSeconds(timeToStart);
 
-        for(int i = 0; i < num; i++) {
+        for(int i = 0; i < coinCount; i++) {
             // ? Create particles
-            GameObject coinObj = Instantiate(coinParticle) as GameObject;
+            GameObject coinObj = Instantiate(coinParticle);
 
             coinObj.transform.SetParent(coinsContainer.transform);
 
@@ -91,7 +91,7 @@ public class CoinsNotification : MonoBehaviour {
 
     /// <summary>
     /// The external callback fires only for the first coin to arrive. The notification is destroyed
-    /// 0.1 s after totalCoins have arrived. With num 0 no coin spawns, so neither happens.
+    /// 0.1 s after totalCoins have arrived. With coinCount 0 no coin spawns, so neither happens.
     /// </summary>
     private void ParticleDidFinish() {
         count++;
