@@ -44,21 +44,21 @@ public class ContinuePanel : MonoBehaviour
         continueOutline.effectColor = textColor;
         highscoreLabel.text = "Highscore: " + highscore.ToString();
 
-        Color baseColor = coinsButton.GetComponent<Image>().color;
+        Color coinsButtonColor = coinsButton.GetComponent<Image>().color;
         if (!isCoinsEnabled) {
-            coinsButton.GetComponent<Image>().color = new Color(baseColor.r, baseColor.g, baseColor.b, 0.5f);
+            coinsButton.GetComponent<Image>().color = new Color(coinsButtonColor.r, coinsButtonColor.g, coinsButtonColor.b, 0.5f);
             coinsButton.GetComponent<Button>().interactable = false;
         } else {
-            coinsButton.GetComponent<Image>().color = new Color(baseColor.r, baseColor.g, baseColor.b, 1f);
+            coinsButton.GetComponent<Image>().color = new Color(coinsButtonColor.r, coinsButtonColor.g, coinsButtonColor.b, 1f);
             coinsButton.GetComponent<Button>().interactable = true;
         }
 
-        Color baseColor2 = videoButton.GetComponent<Image>().color;
+        Color videoButtonColor = videoButton.GetComponent<Image>().color;
         if (!hasVideoAd) {
-            videoButton.GetComponent<Image>().color = new Color(baseColor2.r, baseColor2.g, baseColor2.b, 0.5f);
+            videoButton.GetComponent<Image>().color = new Color(videoButtonColor.r, videoButtonColor.g, videoButtonColor.b, 0.5f);
             videoButton.GetComponent<Button>().interactable = false;
         } else {
-            videoButton.GetComponent<Image>().color = new Color(baseColor2.r, baseColor2.g, baseColor2.b, 1f);
+            videoButton.GetComponent<Image>().color = new Color(videoButtonColor.r, videoButtonColor.g, videoButtonColor.b, 1f);
             videoButton.GetComponent<Button>().interactable = true;
         }
 
