@@ -649,7 +649,7 @@ public class PlayerInfoController : MonoBehaviour
 		}
 		else if (_changedKey.Equals(PlayerData.Keys.Info.giftTimestamp))
 		{
-			playerData.info.giftTimestamp = ManageCloudDoubleValue(playerData.info.giftTimestamp, ((double)NPBinding.CloudServices.GetDouble(_changedKey)), _changedKey);
+			playerData.info.giftTimestamp = ManageCloudDoubleValue(playerData.info.giftTimestamp, (NPBinding.CloudServices.GetDouble(_changedKey)), _changedKey);
 		}
 		else if (_changedKey.Equals(PlayerData.Keys.Info.numWins))
 		{
