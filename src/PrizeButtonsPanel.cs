@@ -159,20 +159,20 @@ public class PrizeButtonsPanel : MonoBehaviour
        
 	IEnumerator CountdownToGift(double diffTime)
 	{
-        double millisecons = diffTime;
+        double milliseconds = diffTime;
         
-        while (millisecons > 0)
+        while (milliseconds > 0)
         {
             // One second is taken off before the first display, so 5000 ms first shows 0:00:04.
-            millisecons -= 1000;
+            milliseconds -= 1000;
                 
-          TimeSpan time = TimeSpan.FromMilliseconds(millisecons);
+          TimeSpan time = TimeSpan.FromMilliseconds(milliseconds);
           // Hours are taken from the TimeSpan, so a countdown of a day or more drops the whole
           // days.
           string countdown = string.Format("{0:D1}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
           giftTimeTo.text = countdown + " to FREE Gift";
             
-			    if (millisecons <= 0f) 
+			    if (milliseconds <= 0f) 
 			    {
 			        // When the countdown reaches zero, the panel re-checks with the server instead
 			        // of simply showing the button.
