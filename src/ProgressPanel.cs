@@ -23,8 +23,8 @@ public class ProgressPanel : MonoBehaviour
 		this.totalValue = totalValue;
 		
 		// Values are clamped to the total, so a score above the limit just fills the bar.
-		int val = value > totalValue ? totalValue : value;
-		fillerBar.Setup(val, totalValue, "{0} / {1} to Unlock", color);
+		int clampedValue = value > totalValue ? totalValue : value;
+		fillerBar.Setup(clampedValue, totalValue, "{0} / {1} to Unlock", color);
 		
 		unlockedButton.GetComponent<Image>().color = color;
 		
@@ -34,7 +34,7 @@ public class ProgressPanel : MonoBehaviour
     currentReward = rewardLevel + 1;
 		rewardImage.sprite = rewardIcons[rewardLevel];
 		
-		if (val == totalValue)
+		if (clampedValue == totalValue)
 		{
 			fillerBar.gameObject.SetActive(false);
 			unlockedButton.SetActive(true);
@@ -48,8 +48,8 @@ public class ProgressPanel : MonoBehaviour
 	
 	public void AddValue(int value)
 	{
-		int val = value > totalValue ? totalValue : value;
-		fillerBar.AddValue(val, DidFinishAddValue);
+		int clampedValue = value > totalValue ? totalValue : value;
+		fillerBar.AddValue(clampedValue, DidFinishAddValue);
 	}
 	
 	void DidFinishAddValue(bool isComplete)
