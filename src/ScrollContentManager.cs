@@ -43,21 +43,19 @@ public class ScrollContentManager : MonoBehaviour
 
     public int CurrentPage()
     {
-        float value = Mathf.Abs(contentGO.GetComponent<RectTransform>().offsetMax.x);
+        float offset = Mathf.Abs(contentGO.GetComponent<RectTransform>().offsetMax.x);
         // The half step added before truncating rounds to the nearest item: offset 130 with step
         // 100 and end 400 gives (270+50)/100 = 3.
-        int index = (int) ((distanceToEnd-value+distanceBetweenItems*0.5f) / distanceBetweenItems);
-        return index;
+        return (int) ((distanceToEnd-offset+distanceBetweenItems*0.5f) / distanceBetweenItems);
     }
 
     void LerpToItem(int index)
     {
-        Vector2 newPosition = contentGO.GetComponent<RectTransform>().anchoredPosition;
+        Vector2 currentPosition = contentGO.GetComponent<RectTransform>().anchoredPosition;
         // Covers a Time.deltaTime*5 fraction of the remaining distance on each call, so it slows
         // as it nears the centre.
-        float newPosX = Mathf.Lerp(newPosition.x, newPosition.x + DistanceToCenterForItem(index), Time.deltaTime * 5f);
-        Vector2 nextPos = new Vector2(newPosX, newPosition.y);
-        contentGO.GetComponent<RectTransform>().anchoredPosition = new Vector2(newPosX, newPosition.y);
+        float newPosX = Mathf.Lerp(currentPosition.x, currentPosition.x + DistanceToCenterForItem(index), Time.deltaTime * 5f);
+        contentGO.GetComponent<RectTransform>().anchoredPosition = new Vector2(newPosX, currentPosition.y);
     }
 
     public float DistanceToCenterForItem(int index)
