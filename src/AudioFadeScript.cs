@@ -25,14 +25,14 @@ public static class AudioFadeScript
         float originVolume = audioSource.volume;
         // The fade-in rises at 0.2 per FadeTime whatever the target is; a target of 1.0 with
         // FadeTime 1 takes about 5 s before the final clamp.
-        float startVolume = 0.2f;
+        float riseRate = 0.2f;
 
         audioSource.volume = 0;
         audioSource.Play();
 
         while (audioSource.volume < originVolume)
         {
-            audioSource.volume += startVolume * Time.deltaTime / FadeTime;
+            audioSource.volume += riseRate * Time.deltaTime / FadeTime;
 
             yield return null;
         }
