@@ -48,18 +48,18 @@ public class ButtonContentManager : MonoBehaviour {
         PointerUp.eventID = EventTriggerType.PointerUp;
         PointerUp.callback.AddListener((eventData) => { OnPointerUp(); });
 
-        EventTrigger.Entry Press = new EventTrigger.Entry();
-        Press.eventID = EventTriggerType.PointerEnter;
-        Press.callback.AddListener((eventData) => { OnPointerDown(); });
+        EventTrigger.Entry PointerEnter = new EventTrigger.Entry();
+        PointerEnter.eventID = EventTriggerType.PointerEnter;
+        PointerEnter.callback.AddListener((eventData) => { OnPointerDown(); });
 
-        EventTrigger.Entry UnPress = new EventTrigger.Entry();
-        UnPress.eventID = EventTriggerType.PointerExit;
-        UnPress.callback.AddListener((eventData) => { OnPointerUp(); });
+        EventTrigger.Entry PointerExit = new EventTrigger.Entry();
+        PointerExit.eventID = EventTriggerType.PointerExit;
+        PointerExit.callback.AddListener((eventData) => { OnPointerUp(); });
 
         eventTrigger.triggers.Add(PointerDown);
         eventTrigger.triggers.Add(PointerUp);
-        eventTrigger.triggers.Add(Press);
-        eventTrigger.triggers.Add(UnPress);
+        eventTrigger.triggers.Add(PointerEnter);
+        eventTrigger.triggers.Add(PointerExit);
     }
 
     /// <summary>
