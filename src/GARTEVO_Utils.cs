@@ -64,43 +64,43 @@ public class GARTEVO_Utils : MonoBehaviour {
         float q = v * (1.0f - s * f);
         float t = v * (1.0f - s * (1.0f - f));
 
-        // ? Default Initialisation (it is needed because "q1.a" set the opacity)
-        Color q1 = new Color(0, 0, 0, a);
+        // ? Default Initialisation (it is needed because "color.a" set the opacity)
+        Color color = new Color(0, 0, 0, a);
 
         switch(i) {
             case 0:
-                q1.r = v;
-                q1.g = t;
-                q1.b = p;
+                color.r = v;
+                color.g = t;
+                color.b = p;
                 break;
             case 1:
-                q1.r = q;
-                q1.g = v;
-                q1.b = p;
+                color.r = q;
+                color.g = v;
+                color.b = p;
                 break;
             case 2:
-                q1.r = p;
-                q1.g = v;
-                q1.b = t;
+                color.r = p;
+                color.g = v;
+                color.b = t;
                 break;
             case 3:
-                q1.r = p;
-                q1.g = q;
-                q1.b = v;
+                color.r = p;
+                color.g = q;
+                color.b = v;
                 break;
             case 4:
-                q1.r = t;
-                q1.g = p;
-                q1.b = v;
+                color.r = t;
+                color.g = p;
+                color.b = v;
                 break;
             default:        // [case 5]
-                q1.r = v;
-                q1.g = p;
-                q1.b = q;
+                color.r = v;
+                color.g = p;
+                color.b = q;
                 break;
         }
 
-        return q1;
+        return color;
     }
 
     /// <summary>
