@@ -14,9 +14,9 @@ public class PlaceManager : MonoBehaviour
         borderRender.color = secondaryColor;
         bkgBorderRender.color = secondaryColor;
         bkgTopBorderRender.color = secondaryColor;
-        foreach (var cr in contentRenders)
+        foreach (var contentRender in contentRenders)
         {
-            cr.color = contentColor;
+            contentRender.color = contentColor;
         }
     }
 }
