@@ -36,7 +36,7 @@ public class PrizesManager : MonoBehaviour {
     }
     void FillPrizes(int numCharacters, int numSkull, int numSpin, int numCoins) {
         int index = 0;
-        PrizeSectionManager[] manager = ShufflePrizes(prizeSectionManagers);
+        PrizeSectionManager[] shuffledManagers = ShufflePrizes(prizeSectionManagers);
         List<int> charactersLockedIndex = PlayerInfoController.Controller.GetLockedCharacters();
         List<int> alreadyRandom = new List<int>();
         for (int i = 0; i < numCharacters; i++) {
@@ -46,17 +46,17 @@ public class PrizesManager : MonoBehaviour {
             while (alreadyRandom.IndexOf(randomIndex) != -1 || randomIndex == -1) {
                 randomIndex = charactersLockedIndex[Random.Range(0, charactersLockedIndex.Count)];
             }
-            manager[i].Setup(PrizeType.Character, randomIndex);
+            shuffledManagers[i].Setup(PrizeType.Character, randomIndex);
             alreadyRandom.Add(randomIndex);
         }
         index = numCharacters;
 
         if (numSkull > 0) {
-            manager[index].Setup(PrizeType.Skull, 0);
+            shuffledManagers[index].Setup(PrizeType.Skull, 0);
         }
         index = numCharacters + numSkull;
         if (numSpin > 0) {
-            manager[index].Setup(PrizeType.Spin, 0);
+            shuffledManagers[index].Setup(PrizeType.Spin, 0);
         }
         index = numCharacters + numSkull + numSpin;
 
@@ -64,7 +64,7 @@ public class PrizesManager : MonoBehaviour {
             for (int i = index; i < numCoins+index; i++) {
                 // The integer max is exclusive, so each coin prize is 50 to 99.
                 int value = Random.Range(50, 100);
-                manager[i].Setup(PrizeType.Coins, value);
+                shuffledManagers[i].Setup(PrizeType.Coins, value);
             }
         }
     }
