@@ -33,12 +33,12 @@ public class WheelSpinCanvasController : MonoBehaviour {
         ManageSpinButton();
 
         int character = PlayerInfoController.Controller.GetCurrentCharacter();
-        Color color = PlayerInfoController.Controller.GetCharacterSecondColor(character);
+        Color secondColor = PlayerInfoController.Controller.GetCharacterSecondColor(character);
         Color textColor = PlayerInfoController.Controller.GetCharacterTextColor(character);
         // The wheel and the arrow both take the text colour. The second colour is only used for
         // the label outline.
         wheelSpinPanel.Setup(textColor, textColor);
-        infoLabel.GetComponent<CustomOutline>().effectColor = color;
+        infoLabel.GetComponent<CustomOutline>().effectColor = secondColor;
         // The first spin starts by itself after 0.5 s unless the player has already spun, and is
         // still refused when coins are short.
         StartCoroutine(StartSpin());
@@ -102,8 +102,8 @@ public class WheelSpinCanvasController : MonoBehaviour {
         }
     }
 
-    void UnlockBuddy(int value) {
-        PlayerInfoController.Controller.UnlockCharacter(value);
+    void UnlockBuddy(int character) {
+        PlayerInfoController.Controller.UnlockCharacter(character);
     }
 
     void StartCoinsAnim(int coins) {
