@@ -50,8 +50,8 @@ public class CirclePanelController : MonoBehaviour
     /// The isFlip parameter hides the field of the same name. Only the parameter reaches FillValue.
     /// </summary>
     public void ShowWrongCircle(int index, float value, bool isFlip) {
-        GameObject gameObject = circleBoxesGO[index];
-        gameObject.GetComponent<CircleBox>().ShowWrongCircle();
+        GameObject circleBoxGO = circleBoxesGO[index];
+        circleBoxGO.GetComponent<CircleBox>().ShowWrongCircle();
 
         GameObject failScoreText = Instantiate(failScoreTextPrefab);
         // The root transform must carry a Canvas. Otherwise GetComponent gives null and reading
@@ -60,17 +60,17 @@ public class CirclePanelController : MonoBehaviour
         // SetParent keeps the world scale by changing the local scale, so the local scale is set
         // back to 1 under the canvas.
         failScoreText.transform.localScale = new Vector3(1, 1, 1);
-        failScoreText.transform.position = gameObject.transform.position;
+        failScoreText.transform.position = circleBoxGO.transform.position;
 
         failScoreText.GetComponent<FailScoreManager>().FillValue(value, isFlip);
     }
 
     public void ExplodeButton(int index, CircleBoxType circleBoxType) {
-        GameObject gameObject = circleBoxesGO[index];
-        gameObject.GetComponent<CircleBox>().PlayExplode();
+        GameObject circleBoxGO = circleBoxesGO[index];
+        circleBoxGO.GetComponent<CircleBox>().PlayExplode();
     
         Color color = circleBoxType.GetColor();
-        Vector3 position = gameObject.transform.position;
+        Vector3 position = circleBoxGO.transform.position;
 
         GameObject hitFXObject = Instantiate(hitFXUIPrefab);
         // The hit flash stays under this panel, while the particles below are placed under the
@@ -89,11 +89,11 @@ public class CirclePanelController : MonoBehaviour
     /// Same as ExplodeButton, except that the particles start through StartExplodeInvert.
     /// </summary>
     public void ExplodeButtonInvert(int index, CircleBoxType circleBoxType) {
-        GameObject gameObject = circleBoxesGO[index];
-        gameObject.GetComponent<CircleBox>().PlayExplode();
+        GameObject circleBoxGO = circleBoxesGO[index];
+        circleBoxGO.GetComponent<CircleBox>().PlayExplode();
     
         Color color = circleBoxType.GetColor();
-        Vector3 position = gameObject.transform.position;
+        Vector3 position = circleBoxGO.transform.position;
 
         GameObject hitFXObject = Instantiate(hitFXUIPrefab);
         hitFXObject.transform.SetParent(this.transform);
