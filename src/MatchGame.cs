@@ -139,11 +139,11 @@ public class MatchGame
     /// </summary>
     public PlayerInfo EnemyInfo(string playerId)
     {
-        foreach(var playerInfoDict in players)
+        foreach(var playerEntry in players)
         {
-            if(playerInfoDict.Key != playerId)
+            if(playerEntry.Key != playerId)
             {
-                return playerInfoDict.Value;
+                return playerEntry.Value;
             }
         }
         return null;
@@ -206,13 +206,13 @@ public class MatchGame
     /// </summary>
     public Result MatchRoundResult()
     {
-        float time1 = (IsPlayerFinish(Player.Type.Player))? TotalTimePlayer(Player.Type.Player) : DidNotFinishTime();
-        float time2 = (IsPlayerFinish(Player.Type.Enemy))? TotalTimePlayer(Player.Type.Enemy) : DidNotFinishTime();
-        if(time1 < time2)
+        float playerTime = (IsPlayerFinish(Player.Type.Player))? TotalTimePlayer(Player.Type.Player) : DidNotFinishTime();
+        float enemyTime = (IsPlayerFinish(Player.Type.Enemy))? TotalTimePlayer(Player.Type.Enemy) : DidNotFinishTime();
+        if(playerTime < enemyTime)
         {
            return Result.Win;
         }
-        if(time2 < time1)
+        if(enemyTime < playerTime)
         {
             return Result.Lose;
         }
