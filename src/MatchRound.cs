@@ -93,12 +93,12 @@ public class MatchRound
 	{
 		List<CircleBoxType> circleBoxTypes = new List<CircleBoxType>();
 
-		int numberCirclesInBox = CircleBox.numberCircleBoxTypes;
+		int numberCircleBoxTypes = CircleBox.numberCircleBoxTypes;
 
 		// RandomCircles and RepeatedCircle make 8 circles each, OneCircle makes 1.
 		for (int i = 0; i < NumCircles(roundType); i++)
 		{
-			int randomCircleBox = UnityEngine.Random.Range(0, numberCirclesInBox);
+			int randomCircleBox = UnityEngine.Random.Range(0, numberCircleBoxTypes);
 			circleBoxTypes.Add((CircleBoxType)randomCircleBox);
 		}
 		return circleBoxTypes;
