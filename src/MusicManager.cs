@@ -63,13 +63,13 @@ public class MusicManager : MonoBehaviour
 	}
 
 	public void HandleSettingsDidChange(){
-		var musicChanged = PlayerInfoController.Controller.HasMusic ();
+		var hasMusic = PlayerInfoController.Controller.HasMusic ();
 		// Acts only when the music setting has actually changed and an audio source already
 		// exists.
-		if (audioSource == null || musicActive == musicChanged) {
+		if (audioSource == null || musicActive == hasMusic) {
 			return;
 		}
-		musicActive = musicChanged;
+		musicActive = hasMusic;
 
 		if (PlayerInfoController.Controller.HasMusic ()) {
 			PlayCurrentSong ();
