@@ -70,8 +70,8 @@ public class VersusGameplayController : MonoBehaviour {
 
     void Setup() {
         PlayerInfo playerInfo = PlayerInfoController.Controller.GetPlayerInfo();
-        int matchRounds = MatchGame.MultiMatchRounds ();
-        matchGame = new MatchGame(playerInfo, matchRounds);
+        int numRounds = MatchGame.MultiMatchRounds ();
+        matchGame = new MatchGame(playerInfo, numRounds);
         // The match is registered with GameController before the enemy exists; enemyInfo is set on
         // the same object right after.
         matchGame.playerInfo = playerInfo;
@@ -98,15 +98,14 @@ public class VersusGameplayController : MonoBehaviour {
         List<int> unlockedCharacters = PlayerInfoController.Controller.GetUnlockedCharacters();
         // Throws if nothing is unlocked, since Random.Range(0, 0) returns 0 and indexing an empty
         // list fails.
-        int randomCharItem = unlockedCharacters[UnityEngine.Random.Range(0, unlockedCharacters.Count)];
-        int levelScore = PlayerInfoController.Controller.GetLevelScore(randomCharItem);
+        int levelCharacter = unlockedCharacters[UnityEngine.Random.Range(0, unlockedCharacters.Count)];
+        int levelScore = PlayerInfoController.Controller.GetLevelScore(levelCharacter);
         int level = GameController.Controller.LevelForLevelScore(levelScore);
         // The int overload of Random.Range excludes its upper bound, hence level+1 so the top
         // level can be drawn.
         int randomLevel = UnityEngine.Random.Range(0, level+1);
-        int randomItem = unlockedCharacters[UnityEngine.Random.Range(0, unlockedCharacters.Count)];
-        PlayerInfo playerInfo = new PlayerInfo("Guest", "Guest", randomItem, randomLevel,0,0,0);
-        return playerInfo;
+        int randomCharacter = unlockedCharacters[UnityEngine.Random.Range(0, unlockedCharacters.Count)];
+        return new PlayerInfo("Guest", "Guest", randomCharacter, randomLevel,0,0,0);
     }
 
     void SetupInfoAndPlace(int index) {
