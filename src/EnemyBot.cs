@@ -25,43 +25,35 @@ public class EnemyBot
     }
 
     static float BaseFirstTap() {
-        float firstTap = 0.5f;
-        return firstTap;
+        return 0.5f;
     }
 
     static float BaseTap() {
-        float tap = 0.4f;
-        return tap;
+        return 0.4f;
     }
 
     static float BaseRepeatTap() {
-        float repeat =  0.25f;
-        return repeat;
+        return 0.25f;
     }
 
     static int BaseFailsTap() {
-        int fails = 3;
-        return fails;
+        return 3;
     }
 
     static int BaseFailFirstTap() {
-        int firstTap = 1;
-        return firstTap;
+        return 1;
     }
 
     static int AvgProbabilityOfFail() {
-        int avgFail = 15;
-        return avgFail;
+        return 15;
     }
 
     static int AvgProbabilityOfFailFirst() {
-        int firstTap = 5;
-        return firstTap;
+        return 5;
     }
 
     public static EnemyBot ObjectBot() {
-        EnemyBot bot = new EnemyBot();
-        return bot;
+        return new EnemyBot();
     }
 
     /// <summary>
@@ -69,48 +61,48 @@ public class EnemyBot
     /// failsFirstTap are only read when firstTap &gt; 0.
     /// </summary>
     public static EnemyBot CreateBot(double firstTap, double tap, double repeatTap, int fails, int failsFirstTap, List<CircleBoxType> circles, int level, MatchRound.Type roundType) {
-        float bFirst = BaseFirstTap();
-        float bTap = BaseTap();
-        float bRepeat = BaseRepeatTap();
+        float firstTapTime = BaseFirstTap();
+        float tapTime = BaseTap();
+        float repeatTapTime = BaseRepeatTap();
 
-        int bFails = BaseFailsTap();
-        int bFirstTap = BaseFailFirstTap();
+        int maxFailCount = BaseFailsTap();
+        int maxFirstTapFailCount = BaseFailFirstTap();
         
-        int bProb = AvgProbabilityOfFail();
-        int bProbFirstTap = AvgProbabilityOfFailFirst();
+        int failProbability = AvgProbabilityOfFail();
+        int firstTapFailProbability = AvgProbabilityOfFailFirst();
 
         if (firstTap > 0) {
-            bFirst = System.Convert.ToSingle(firstTap);
+            firstTapTime = System.Convert.ToSingle(firstTap);
 
-            bFails = fails;
-            bFirstTap = failsFirstTap;
+            maxFailCount = fails;
+            maxFirstTapFailCount = failsFirstTap;
 
             // The cast truncates. For example, fails 3 gives 3/19 = 15.8%, stored as 15, the same
             // as the default. Fails 4 gives 20.
-            bProb = (int)(((float)bFails / (float)(bFails + 8 + 8)) * 100f);
+            failProbability = (int)(((float)maxFailCount / (float)(maxFailCount + 8 + 8)) * 100f);
             // A failsFirstTap of 0 turns first-tap fails off. Any other value keeps the default 5.
-            bProbFirstTap = failsFirstTap == 0 ? 0 : bProbFirstTap;
+            firstTapFailProbability = failsFirstTap == 0 ? 0 : firstTapFailProbability;
         }
         
         if (tap > 0) {
-            bTap = System.Convert.ToSingle(tap);
+            tapTime = System.Convert.ToSingle(tap);
         }
         
         if (repeatTap > 0) {
-            bRepeat = System.Convert.ToSingle(repeatTap);
+            repeatTapTime = System.Convert.ToSingle(repeatTap);
         }
 
 
         EnemyBot bot = new EnemyBot();
         // One time per circle, matched by index. GetButtonTime needs an index below circles.Count.
         for (int i = 0; i < circles.Count; i++) {
-            bot.times.Add(Time(bFirst, bTap, bRepeat, i, circles, level));
+            bot.times.Add(Time(firstTapTime, tapTime, repeatTapTime, i, circles, level));
         }
-        bot.probabilityOfFail = bProb;
-        bot.probabilityOfFailFirst = bProbFirstTap;
+        bot.probabilityOfFail = failProbability;
+        bot.probabilityOfFailFirst = firstTapFailProbability;
 
-        bot.maxFails = bFails;
-        bot.maxFailsFirst = bFirstTap;
+        bot.maxFails = maxFailCount;
+        bot.maxFailsFirst = maxFirstTapFailCount;
         return bot;
     }
 
@@ -120,20 +112,20 @@ public class EnemyBot
     /// 0.35 to 0.45 s.
     /// </summary>
     static float Time(float firstTap, float tap, float repeatTap, int index, List<CircleBoxType> circles, int level) {
-        float t = tap;
+        float baseTime = tap;
 
         if (index == 0) {
-            t = firstTap;
+            baseTime = firstTap;
         } else if (circles[index - 1] == circles[index]) {
-            t = repeatTap;
+            baseTime = repeatTap;
         }
 
         float marginTime = BaseMarginTime();
 
-        float bMin = t - marginTime;
-        float bMax = t + marginTime;
+        float minTime = baseTime - marginTime;
+        float maxTime = baseTime + marginTime;
 
-        return Random.Range(bMin, bMax);
+        return Random.Range(minTime, maxTime);
     }
 
     public bool ShouldFail(int totalFails) {
@@ -171,14 +163,14 @@ public class EnemyBot
         length = length % 2 == 0 ? length : length + 1;
         const string vowels = "aeiou";
         const string consonants = "bcdfghjklmnpqrstvwxyz";
-        var s = new char[length];
+        var letters = new char[length];
 
         for (var i = 0; i < length; i += 2)
         {
-            s[i] = vowels[Random.Range(0, vowels.Length)];
-            s[i + 1] = consonants[Random.Range(0, consonants.Length)];
+            letters[i] = vowels[Random.Range(0, vowels.Length)];
+            letters[i + 1] = consonants[Random.Range(0, consonants.Length)];
         }
 
-        return new string(s);
+        return new string(letters);
     }
 }
