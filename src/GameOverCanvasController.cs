@@ -350,11 +350,11 @@ public class GameOverCanvasController : MonoBehaviour
 		// 79.
 		int coinsValue = Random.Range(minCoins, maxCoins);
         
-		GameObject gameGO = (GameObject) Instantiate(coinsNotification);
+		GameObject notificationGO = Instantiate(coinsNotification);
 		// The notification's flying target is the coins icon position in world space.
-		CanvasFixer.SetParentAndReset(gameGO, transform);
+		CanvasFixer.SetParentAndReset(notificationGO, transform);
 	 
-		gameGO.GetComponent<CoinsNotification>().Setup(
+		notificationGO.GetComponent<CoinsNotification>().Setup(
 		  coinsValue,
 		  coinsIcon.transform.position,
 		  () => {
