@@ -30,8 +30,8 @@ public class ImageAndTextCenter : MonoBehaviour
 
     float CalculateLengthForText(UnityEngine.UI.Text text)
     {
-        Canvas yourCanvas = GameObject.FindWithTag("Canvas").GetComponent<Canvas>();
-        float scaleFactor = yourCanvas.scaleFactor;
+        Canvas canvas = GameObject.FindWithTag("Canvas").GetComponent<Canvas>();
+        float scaleFactor = canvas.scaleFactor;
 
         string message = text.text;
         float totalLength = 0;
@@ -42,9 +42,9 @@ public class ImageAndTextCenter : MonoBehaviour
         font.RequestCharactersInTexture(message, (int)(text.fontSize/scaleFactor));
 
         // Newlines are skipped, so multi-line text is measured as one long line.
-        char[] arr = message.ToCharArray();
+        char[] chars = message.ToCharArray();
 
-        foreach (char c in arr)
+        foreach (char c in chars)
         {
             if(c == '\n'){
                 continue;
@@ -66,13 +66,13 @@ public class ImageAndTextCenter : MonoBehaviour
 
         // Image 40, spacing 5, text 100+3 gives 148; with the icon on the right, the image sits at
         // x=54 and the text at x=-22.5.
-        float distance = widthImage+spaceBetween+widthText;
+        float contentWidth = widthImage+spaceBetween+widthText;
         if(iconRight){
-            imageGO.transform.localPosition = new Vector2(distance*0.5f-widthImage*0.5f, imageGO.transform.localPosition.y);
-            textGO.transform.localPosition = new Vector2(widthText*0.5f-distance*0.5f, textGO.transform.localPosition.y);
+            imageGO.transform.localPosition = new Vector2(contentWidth*0.5f-widthImage*0.5f, imageGO.transform.localPosition.y);
+            textGO.transform.localPosition = new Vector2(widthText*0.5f-contentWidth*0.5f, textGO.transform.localPosition.y);
         }else{
-            imageGO.transform.localPosition = new Vector2(widthImage*0.5f-distance*0.5f, imageGO.transform.localPosition.y);
-            textGO.transform.localPosition = new Vector2(distance*0.5f-widthText*0.5f, textGO.transform.localPosition.y);
+            imageGO.transform.localPosition = new Vector2(widthImage*0.5f-contentWidth*0.5f, imageGO.transform.localPosition.y);
+            textGO.transform.localPosition = new Vector2(contentWidth*0.5f-widthText*0.5f, textGO.transform.localPosition.y);
         }
     }
 }
