@@ -139,15 +139,15 @@ public class MainController : MonoBehaviour
 		int bestScore = PlayerInfoController.Controller.GetBestScore ();
 
 		string text = "I beat " + totalDeaths + " cowboys in #DueLito - My HighScore: " + bestScore;
-		string URL = "https://play.google.com/store/apps/details?id=com.example.duelgame";
+		string url = "https://play.google.com/store/apps/details?id=com.example.duelgame";
 
-		ShareSheet _shareContent = new ShareSheet();
-		_shareContent.Text  = text;
-		_shareContent.URL   = URL;
+		ShareSheet shareSheet = new ShareSheet();
+		shareSheet.Text  = text;
+		shareSheet.URL   = url;
 
 		// Anchors the share popover at the last touch point.
 		NPBinding.UI.SetPopoverPointAtLastTouchPosition();
-		NPBinding.Sharing.ShowView(_shareContent, null);
+		NPBinding.Sharing.ShowView(shareSheet, null);
 	}
 
 }
