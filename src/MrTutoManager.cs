@@ -31,7 +31,7 @@ public class MrTutoManager : MonoBehaviour
     /// <summary>
     /// Matches a string with no letters or digits, so spaces and punctuation match.
     /// </summary>
-    private readonly Regex alphanumeric = new Regex("^[^a-zA-Z0-9]*$");
+    private readonly Regex nonAlphanumeric = new Regex("^[^a-zA-Z0-9]*$");
 
     public const float timeForCharacter = 0.05f;
     public const float timeForFinalPause = 1f;
@@ -96,7 +96,7 @@ public class MrTutoManager : MonoBehaviour
     void ReadCharacter(string character){
         // The mouth alternates: a low sprite, then an open sprite on the next non-alphanumeric
         // character.
-        if(isLowMouth && alphanumeric.IsMatch(character)){
+        if(isLowMouth && nonAlphanumeric.IsMatch(character)){
             isLowMouth = false;
             int randomInt = lastSpriteIndex;
             // Picks a different sprite from the last one; once one has been shown,
