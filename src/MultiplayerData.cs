@@ -24,22 +24,20 @@ public class MultiplayerData
         {
             timesDict[i.ToString()] = times[i].ToString();
         }
-        Dictionary<string,object> dataDict = new Dictionary<string,object>()
+        return new Dictionary<string,object>()
         {
             {"fails" , fails},{"index",index},{"numWins",numWins},{"totalTime",totalTime}
         };
-        return dataDict;
     }
     public static MultiplayerData FromDictionary(Dictionary<string,object> dict)
     {
-        var data = new MultiplayerData
+        return new MultiplayerData
         {
             fails = System.Convert.ToInt32(dict["fails"]),
             index = System.Convert.ToInt32(dict["index"]),
             numWins = System.Convert.ToInt32(dict["numWins"]),
             totalTime = System.Convert.ToSingle(dict["totalTime"])
         };
-        return data;
     }
     public void AddWin()
     {
@@ -47,10 +45,10 @@ public class MultiplayerData
     }
     public float AddTime()
     {
-        float t = currentTime;
+        float addedTime = currentTime;
         times.Add(currentTime);
         currentTime = 0;
-        return t;
+        return addedTime;
     }
     /// <summary>
     /// The index follows the number of recorded times, so AddTime must run before this to advance.
@@ -71,15 +69,15 @@ public class MultiplayerData
     /// Sum of circle times plus one penalty per miss, rounded to three decimals: times 1.2 and 0.8
     /// with 2 fails at 0.5 gives 3.0.
     /// </summary>
-    public float TotalTime(float penalTime)
+    public float TotalTime(float penaltyTime)
     {
-        float t = 0;
+        float total = 0;
         foreach(var time in times)
         {
-            t+=time;
+            total+=time;
         }
-        t += penalTime*fails;
-        return (float)Math.Round(t,3);
+        total += penaltyTime*fails;
+        return (float)Math.Round(total,3);
     }
     public void SetIndex(int index)
     {
