@@ -93,8 +93,7 @@ public class PlayerScreenManager : MonoBehaviour
         {
             GameObject child = Instantiate(playerUIPanel);
             PlayerUIManager playerUIManager = child.GetComponent<PlayerUIManager>();
-            bool unlocked = characters[i].unlocked;
-            playerUIManager.ShowLock(!unlocked);
+            playerUIManager.ShowLock(!characters[i].unlocked);
             playerUIManager.SetupCharacter(i, items[i]);
             scrollViewManager.AddChild(child);
         }
