@@ -14,8 +14,8 @@ public class UnityThread : MonoBehaviour
             return;
         }
 
-        GameObject obj = new GameObject("MainThreadExecuter");
-        instance = obj.AddComponent<UnityThread>();
-        DontDestroyOnLoad(obj);
+        GameObject threadObject = new GameObject("MainThreadExecuter");
+        instance = threadObject.AddComponent<UnityThread>();
+        DontDestroyOnLoad(threadObject);
     }
 }
