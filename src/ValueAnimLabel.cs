@@ -36,7 +36,7 @@ public class ValueAnimLabel:MonoBehaviour {
     /// </summary>
     public void SetValue(int value) {
         this.value = value;
-        valueLabel.text = Convert.ToInt32 (value).ToString ();
+        valueLabel.text = value.ToString ();
     }
 
     /// <summary>
