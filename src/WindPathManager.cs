@@ -19,10 +19,10 @@ public class WindPathManager : MonoBehaviour {
         // x lies within ±0.9 of the parent and y within ±maxYPos, both in local units.
         gameObject.transform.localPosition = new Vector2(Random.Range(-maxXPos, maxXPos), Random.Range(-maxYPos, maxYPos));
         // Only the tint is taken from the colour; alpha is fixed at 0.3 so the trail stays faint.
-        Color mygreen = new Color(color.r, color.g, color.b, 0.3f);
+        Color trailColor = new Color(color.r, color.g, color.b, 0.3f);
         Gradient gradient = new Gradient();
-        gradient.colorKeys = new GradientColorKey[]{new GradientColorKey(mygreen, 0.0f), new GradientColorKey(mygreen, 1.0f) };
-        gradient.alphaKeys = new GradientAlphaKey[]{new GradientAlphaKey(mygreen.a, 0.0f), new GradientAlphaKey(mygreen.a, 1.0f) };
+        gradient.colorKeys = new GradientColorKey[]{new GradientColorKey(trailColor, 0.0f), new GradientColorKey(trailColor, 1.0f) };
+        gradient.alphaKeys = new GradientAlphaKey[]{new GradientAlphaKey(trailColor.a, 0.0f), new GradientAlphaKey(trailColor.a, 1.0f) };
         trailRenderer.colorGradient = gradient;
         pathMagic.Rewind();
         pathMagic.Play();
