@@ -264,7 +264,7 @@ public class GameplayController : MonoBehaviour
         {
             // Shrinks at 40 units per second; the camera may undershoot slightly, which is
             // corrected when it is set to cameraSize below.
-            mainCamera.orthographicSize -= 4f * 10 * Time.deltaTime;
+            mainCamera.orthographicSize -= 4f * cameraValueDownSize * Time.deltaTime;
         }
         else
         {

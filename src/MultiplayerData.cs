@@ -69,14 +69,14 @@ public class MultiplayerData
     /// Sum of circle times plus one penalty per miss, rounded to three decimals: times 1.2 and 0.8
     /// with 2 fails at 0.5 gives 3.0.
     /// </summary>
-    public float TotalTime(float penaltyTime)
+    public float TotalTime(float penalTime)
     {
         float total = 0;
         foreach(var time in times)
         {
             total+=time;
         }
-        total += penaltyTime*fails;
+        total += penalTime*fails;
         return (float)Math.Round(total,3);
     }
     public void SetIndex(int index)

@@ -23,7 +23,6 @@ public class PlayerDeathManager : MonoBehaviour {
 	}
 	private void StartPiecesAnimation(Color color,bool isInvert)
 	{
-		int length = pieces.Length;
 		float minx = -400, maxx = 400;
 		// Pieces get -400..400 sideways and 175..225 upward force, negated when flipped.
 		float yMin = (isInvert)? -175 : 175,yMax = (isInvert) ? -225 : 225;

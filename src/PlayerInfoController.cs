@@ -267,10 +267,10 @@ public class PlayerInfoController : MonoBehaviour
 		}
 		else
 		{
-			// The remaining seconds equal timeToGift minus the time elapsed since the last gift.
+			// The remaining milliseconds equal timeToGift minus the time elapsed since the last gift.
 			// For example, 3600 - (5000 - 4000) = 2600. A value of zero or below means the wait is
 			// over. On failure the callback gets false and -1.
-			success(true, playerData.info.timeToGift - (now - lastGift)); //returns the total time to gift in seconds
+			success(true, playerData.info.timeToGift - (now - lastGift)); //returns the total time to gift in milliseconds
 		}
 	}
 
@@ -649,7 +649,7 @@ public class PlayerInfoController : MonoBehaviour
 		}
 		else if (_changedKey.Equals(PlayerData.Keys.Info.giftTimestamp))
 		{
-			playerData.info.giftTimestamp = ManageCloudDoubleValue(playerData.info.giftTimestamp, (NPBinding.CloudServices.GetDouble(_changedKey)), _changedKey);
+			playerData.info.giftTimestamp = ManageCloudDoubleValue(playerData.info.giftTimestamp, NPBinding.CloudServices.GetDouble(_changedKey), _changedKey);
 		}
 		else if (_changedKey.Equals(PlayerData.Keys.Info.numWins))
 		{

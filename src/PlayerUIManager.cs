@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine;
 
 /// <summary>
 /// Wraps one character card in the carousel: its lock icon, highlight blink, voice clip and scale

@@ -9,15 +9,10 @@ using UnityEngine;
 public struct SceneInfo
 {
 
-	#region Declaration Attributes
 	/// <summary>
 	/// Type and Name must stay in step, so a screen added to one switch needs the matching case in
 	/// the other.
 	/// </summary>
-	static Dictionary<string, int> es;
-	static Dictionary<string, int> et;
-	#endregion
-
 	public static SceneType Type(string name)
 	{
 		switch (name)

@@ -39,7 +39,6 @@ public class ShareManager : MonoBehaviour
 	public void SelectShare() {
 		int score = (int)GameController.Controller.score;
 
-		string title = ShareManager.titleGame;
 		string text = "I just got " + score + " points in " + ShareManager.hashtagGame + "! Can you beat my score? " + ShareManager.hashtagDev;
 
 		ShareSheet _shareContent = new ShareSheet();

@@ -70,8 +70,8 @@ public class VersusGameplayController : MonoBehaviour {
 
     void Setup() {
         PlayerInfo playerInfo = PlayerInfoController.Controller.GetPlayerInfo();
-        int numRounds = MatchGame.MultiMatchRounds ();
-        matchGame = new MatchGame(playerInfo, numRounds);
+        int matchRounds = MatchGame.MultiMatchRounds ();
+        matchGame = new MatchGame(playerInfo, matchRounds);
         // The match is registered with GameController before the enemy exists; enemyInfo is set on
         // the same object right after.
         matchGame.playerInfo = playerInfo;

@@ -184,10 +184,10 @@ public class VerticalCirclesCanvas : MonoBehaviour
 		CirclesPanel(playerType).MoveArrow(index);
 	}
 
-	public void ShowWrongCircleButtonForPlayer(int index, float penaltyTime, Player.Type playerType)
+	public void ShowWrongCircleButtonForPlayer(int index, float penalValue, Player.Type playerType)
 	{
 		bool isEnemy = playerType == Player.Type.Enemy ? true : false;
-		CirclesPanel(playerType).ShowWrongCircle(index, penaltyTime, isEnemy);
+		CirclesPanel(playerType).ShowWrongCircle(index, penalValue, isEnemy);
 	}
 
 	public void HidePlayerArrow(Player.Type playerType)
