@@ -315,15 +315,15 @@ public class MatchGame
     /// </summary>
     public int ScoreAward()
     {
-        float timeDiffernce = DuelTime() - TotalTimePlayer(Player.Type.Player);
-        return (timeDiffernce > 0)? (int)(timeDiffernce*10.5f) : 0;
+        float timeDifference = DuelTime() - TotalTimePlayer(Player.Type.Player);
+        return (timeDifference > 0)? (int)(timeDifference*10.5f) : 0;
     }
      /// <summary>
      /// Coins are 3 per second saved, truncated: 2.5 s saved gives 7.
      /// </summary>
      public int CoinsAward()
     {
-        float timeDiffernce = DuelTime() - TotalTimePlayer(Player.Type.Player);
-        return (timeDiffernce > 0)? (int)(timeDiffernce*3) : 0;
+        float timeDifference = DuelTime() - TotalTimePlayer(Player.Type.Player);
+        return (timeDifference > 0)? (int)(timeDifference*3) : 0;
     }
 }
